@@ -1,0 +1,11 @@
+using System;
+
+namespace TMPro
+{
+	[Serializable]
+	public struct TMP_FontWeights
+	{
+		public TMP_FontAsset regularTypeface;
+		public TMP_FontAsset italicTypeface;
+	}
+}

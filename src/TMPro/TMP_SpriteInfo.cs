@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace TMPro
+{
+	public struct TMP_SpriteInfo
+	{
+		public int spriteIndex;
+
+		public int characterIndex;
+
+		public int vertexIndex;
+	}
+}

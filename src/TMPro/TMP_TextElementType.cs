@@ -1,0 +1,8 @@
+namespace TMPro
+{
+	public enum TMP_TextElementType
+	{
+		Character,
+		Sprite
+	}
+}

@@ -1,0 +1,10 @@
+namespace TMPro
+{
+	public enum TagType
+	{
+		None,
+		NumericalValue,
+		StringValue,
+		ColorValue = 4
+	}
+}

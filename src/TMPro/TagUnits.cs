@@ -1,0 +1,9 @@
+namespace TMPro
+{
+	public enum TagUnits
+	{
+		Pixels,
+		FontUnits,
+		Percentage
+	}
+}

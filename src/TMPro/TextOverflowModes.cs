@@ -1,0 +1,12 @@
+namespace TMPro
+{
+	public enum TextOverflowModes
+	{
+		Overflow,
+		Ellipsis,
+		Masking,
+		Truncate,
+		ScrollRect,
+		Page
+	}
+}

@@ -1,0 +1,8 @@
+namespace TMPro
+{
+	public enum TextRenderFlags
+	{
+		DontRender,
+		Render = 0xFF
+	}
+}

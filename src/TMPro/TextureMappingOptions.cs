@@ -1,0 +1,10 @@
+namespace TMPro
+{
+	public enum TextureMappingOptions
+	{
+		Character,
+		Line,
+		Paragraph,
+		MatchAspect
+	}
+}

@@ -1,0 +1,9 @@
+namespace TMPro
+{
+	public enum VertexSortingOrder
+	{
+		Normal,
+		Reverse,
+		Depth
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Zalvevex.Common
+{
+    public abstract class BaseInitializable : Base
+    {
+        public abstract void Init();
+    }
+}

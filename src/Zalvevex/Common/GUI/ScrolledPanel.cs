@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Zalvevex.Common.GUI
+{
+    public class ScrolledPanel : MonoBehaviour
+    {
+    }
+}

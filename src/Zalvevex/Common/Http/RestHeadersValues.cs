@@ -1,0 +1,7 @@
+namespace Zalvevex.Common.Http
+{
+	public static class RestHeadersValues
+	{
+		public const string ApplicationJson = "application/json";
+	}
+}

@@ -1,0 +1,11 @@
+namespace Zalvevex.Common.Http
+{
+	public enum RestMethods
+	{
+		GET,
+		PUT,
+		DELETE,
+		PATCH,
+		POST
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Zalvevex.Common
+{
+    public class InAppIdAttribute : PropertyAttribute
+    {
+	    #region Public Fields
+
+		public string label;
+
+	    #endregion
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zalvevex.Common
+{
+    #region enums
+    public enum NetworkRole
+    {
+        Client,
+        Server
+    }
+    #endregion
+}

@@ -1,0 +1,10 @@
+namespace Zalvevex.Common.StateBehaviours
+{
+	#region enums
+	public enum StateAction
+	{
+		Enter,
+		Exit		
+	}
+	#endregion
+}

@@ -1,0 +1,8 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum AdPlacements
+	{
+		RewardedAward,
+		DoubleWheelReward
+	}
+}

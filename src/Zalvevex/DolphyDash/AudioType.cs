@@ -1,0 +1,8 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum AudioType
+	{
+		Menu,
+		Ingame
+	}
+}

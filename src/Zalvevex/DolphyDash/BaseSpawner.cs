@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+namespace Zalvevex.DolphyDash
+{
+    [Serializable]
+    public class BaseSpawner
+    {
+        protected static float _viewRange = 40f;
+        protected static float _distanceMultiplier;
+        protected static float _obstaclesOffset = 14.7f;
+        protected static ObjectList _objectsToDelete = new ObjectList();
+
+        [SerializeField]
+        protected string _comment;
+        [SerializeField]
+        protected GameObject _prefab;
+        [SerializeField]
+        protected int _priority;
+
+        protected float _lastObstacleX;
+
+        private SceneObject _sceneObject;
+
+        public virtual void Init(bool attachEvents = false)
+        {
+            _distanceMultiplier = Consts.GameplayParameters.viewRange;
+            _viewRange = Consts.GameplayParameters.viewRange;
+        }
+
+        public virtual GameObject SpawnObject(float maxDistanceX)
+        {
+            throw new Exception("SpawnObject possibly called from wrong place");
+        }
+
+        public virtual void GoldRushStarted() { }
+    }
+}

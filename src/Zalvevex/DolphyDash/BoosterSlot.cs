@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Zalvevex.DolphyDash {
+	public class BoosterSlot: MonoBehaviour {
+	}
+}

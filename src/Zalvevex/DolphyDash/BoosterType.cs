@@ -1,0 +1,15 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum BoosterType
+	{
+		BoosterFishMagnet,
+		BoosterHeadStart,
+		SkinBonusArmor,
+		SkinBonusDashCooldown,
+		SkinBonusDashPower,
+		SkinBonusSlowDown,
+		CoinMultiplier,
+		BoosterDoubleDash,
+		SkinBonusCoinDropChance,
+	}
+}

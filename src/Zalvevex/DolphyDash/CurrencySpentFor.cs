@@ -1,0 +1,10 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum CurrencySpentFor
+	{
+		Skin,
+		Continue,
+		Booster,
+		CoinsPack
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum Dashable
+	{
+		Always,
+		WithBooster,
+		Never
+	}
+}

@@ -1,0 +1,14 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum ObjectID
+	{
+		Fugu,
+		JellyFish,
+		Crab,
+		Diver,
+		Pelikan,
+		Shark,
+		Ship,
+		Pickup
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zalvevex.DolphyDash
+{
+  internal abstract class Pickup : SceneObject
+  {
+    public abstract bool Collect();
+  }
+}

@@ -1,0 +1,9 @@
+namespace Zalvevex.DolphyDash
+{
+	public enum RewardOrigin
+	{
+		Wheel,
+		LevelUp,
+		WheelDouble
+	}
+}

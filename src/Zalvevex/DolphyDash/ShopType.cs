@@ -1,0 +1,9 @@
+namespace Zalvevex.DolphyDash
+{
+    public enum ShopType
+    {
+        FishCoinsShop,
+        FishGemsShop,
+        BoostersShop
+    }
+}

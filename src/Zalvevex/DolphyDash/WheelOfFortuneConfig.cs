@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Zalvevex.DolphyDash
+{
+	[System.Serializable, CreateAssetMenu]
+	public class WheelOfFortuneConfig : ScriptableObject
+	{
+		public WOFRewardData [] rewardsData;
+	}
+}

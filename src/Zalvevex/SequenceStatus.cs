@@ -1,0 +1,10 @@
+namespace Zalvevex
+{
+    public enum SequenceStatus
+    {
+        None,
+        Locked,
+        Ready,
+        Done
+    }
+}

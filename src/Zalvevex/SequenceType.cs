@@ -1,0 +1,9 @@
+namespace Zalvevex
+{
+	public enum SequenceType
+	{
+		None = 0,
+		Gameplay = 1,
+		MainMenu = 2,
+	}
+}
