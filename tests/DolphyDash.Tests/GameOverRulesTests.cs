@@ -1,8 +1,13 @@
 using System.Linq;
+using System.Reflection;
+using AppodealAds.Unity.Api;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zalvevex.Common;
+using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
+using Zalvevex.DolphyDash.Scenes;
 
 namespace DolphyDash.Tests
 {
@@ -104,6 +109,45 @@ namespace DolphyDash.Tests
             finally
             {
                 PersistentStorage.SetBool("tbs.micropayments.removeads", false);
+                Object.DestroyImmediate(flow.gameObject);
+                Object.DestroyImmediate(ads);
+            }
+        }
+
+        [Fact]
+        public void TheInterstitialIsCachedAtTheGameOverSoThatHomeShowsIt()
+        {
+            TestScene.EnsureRunScenes();
+            foreach (var old in Object.FindObjectsOfType<AdController>(true))
+                Object.DestroyImmediate(old.gameObject);
+            var ads = SceneBuilder.Root("Ads");
+            ads.AddComponent<AdController>();
+            SceneBuilder.Child(ads, "Appodeal", typeof(AppodealProvider));
+            ads.SetActive(true);
+            var flow = new GameObject("Flow").AddComponent<AdvertisingFlowController>();
+            flow.ConfigParams = new AdvertisingParameters { NonIncentivizedAdIntervalGames = 1, NonIncentivizedAdIntervalSec = 1, MinGameProgress = 0 };
+            var canvas = SceneBuilder.Root("MenuCanvas");
+            var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
+            var gameOver = (GameOverPanel)typeof(MainMenuScene).GetMethod("GameOverPanel", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { canvas, menu, menu, null });
+            canvas.SetActive(true);
+            var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
+            foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
+                panel.Initialize(panels);
+            try
+            {
+                flow.BlockAdsFor(0.5f);
+                Engine.RunSeconds(1f);
+                gameOver.Open();
+                Engine.RunSeconds(10f);
+                Assert.True(Appodeal.isLoaded(Appodeal.INTERSTITIAL));
+
+                gameOver.transform.Find("HomeButton").GetComponent<Button>().onClick.Invoke();
+                Assert.False(Appodeal.isLoaded(Appodeal.INTERSTITIAL));
+            }
+            finally
+            {
+                Object.DestroyImmediate(canvas);
                 Object.DestroyImmediate(flow.gameObject);
                 Object.DestroyImmediate(ads);
             }

@@ -8,7 +8,7 @@ namespace DolphyDash.Tests
         private const string Fanfare = "ScoreBox/Score/NewHighscore/Label: New highscore!";
 
         [Fact]
-        public void TheScoreBoxCountsUpTheFirstBestIsCelebratedAndKeptAndAShorterGameIsNot()
+        public void TheScoreBoxCountsUpTheFirstBestIsCelebratedAndKeptAShorterGameIsNotAndAnEarlyNextKeepsTheQuestCoins()
         {
             using var game = new GameRun();
             var first = game.Play("wait 3\nclick PlayButton\nwait 1\nclick StartButton\nwait 40\nscreen\nquit\n", ("DOLPHY_SEED", "1"));
@@ -28,6 +28,11 @@ namespace DolphyDash.Tests
             Assert.Contains("ScoreBox/Score/Total/Value: 47", second[2]);
             Assert.DoesNotContain(Fanfare, second[2]);
             Assert.Contains("\"user.highscore\": 85", game.SavedData);
+
+            var earlyNext = game.Play("wait 3\nclick PlayButton\nwait 1\nclick StartButton\nwait 1\nCompleteQuest 2\nwait 29\nclick NextButton\nwait 10\nscreen\nquit\n", ("DOLPHY_SEED", "1"));
+            var total = Regex.Match(earlyNext, @"final_score \{distance=\d+, coins=\d+, coins_from_quests=105, level_multiplier=5, total=(\d+)\}").Groups[1].Value;
+            Assert.Contains("ScoreBox/Score/Total/Value: " + total + "\n", earlyNext);
+            Assert.Contains("\"user.highscore\": " + total, game.SavedData);
         }
 
         [Fact]

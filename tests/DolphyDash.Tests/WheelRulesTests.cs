@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Zalvevex.Common;
+using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
+using Zalvevex.DolphyDash.Scenes;
 
 namespace DolphyDash.Tests
 {
@@ -58,6 +61,41 @@ namespace DolphyDash.Tests
 
             for (int i = 0; i < weights.Length; i++)
                 Assert.InRange(counts[i] / (double)draws, weights[i] / (double)weights.Sum() - 0.015, weights[i] / (double)weights.Sum() + 0.015);
+        }
+
+        [Fact]
+        public void TheWheelStopsWithTheGrantedPrizeUnderThePointerSpinAfterSpin()
+        {
+            var manager = StartWheel(0);
+            manager.AddSpin(5);
+            var canvas = SceneBuilder.Root("MenuCanvas");
+            var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
+            typeof(MainMenuScene).GetMethod("WheelOfFortune", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { canvas, menu });
+            canvas.SetActive(true);
+            var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
+            foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
+                panel.Initialize(panels);
+            var wheel = canvas.GetComponentInChildren<WheelOfFortune>(true);
+            var slots = wheel.transform.Find("Foreground/Rewards").GetComponentsInChildren<WheelOfFortuneReward>();
+            var granted = typeof(WheelOfFortune).GetField("_rewardID", BindingFlags.NonPublic | BindingFlags.Instance);
+            try
+            {
+                for (int spin = 0; spin < 5; spin++)
+                {
+                    if (spin % 2 == 0)
+                        wheel.SpinForward();
+                    else
+                        typeof(WheelOfFortune).GetMethod("Spin", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wheel, new object[] { 4 });
+                    Engine.RunSeconds(12f);
+                    int top = Enumerable.Range(0, slots.Length).OrderByDescending(i => slots[i].transform.position.y).First();
+                    Assert.Equal(granted.GetValue(wheel), top);
+                }
+                Assert.Equal(0, manager.SpinCount);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(canvas);
+            }
         }
     }
 }

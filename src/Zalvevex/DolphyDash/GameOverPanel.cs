@@ -348,6 +348,7 @@ namespace Zalvevex.DolphyDash
                 _skipTweenButton.gameObject.SetActive(false);
                 HardwareButton.IsActive = true;
                 AdvertisingFlowController.Instance.RecordGameOver(cscore.Distance, ContinueManager.Instance.ContinueAdWatched);
+                AdvertisingFlowController.Instance.CacheInterstitial();
             });
             _tweenSequence = mySequence;
             _tweenSequence.Play();

@@ -27,7 +27,7 @@ namespace Zalvevex.DolphyDash {
         Sequence _tapToContinueTween;
 
         void Awake() {
-            WheelOfFortuneManager.FreeSpinsClaimed.Add(() => { Push(); SetSpins(Manager<WheelOfFortuneManager>.Instance.SpinCount); });
+            WheelOfFortuneManager.FreeSpinsClaimed.Add(claimed => { Push(); SetSpins(claimed); });
             _tapToContinueTween = DOTween.Sequence();
             // From() makes the prompt grow from scale 0 to its set scale. SetAutoKill(false) keeps
             // the sequence for Restart and Rewind.

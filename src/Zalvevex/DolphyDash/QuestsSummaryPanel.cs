@@ -134,6 +134,7 @@ namespace Zalvevex.DolphyDash
         public void Close()
         {
             gameObjectCached.SetActive(false);
+            _tweenSequence?.Complete(true);
             _elements?.ForEach(Destroy);
         }
 

@@ -10,8 +10,8 @@ namespace Zalvevex.DolphyDash
     /// (QuestsConfig.ScoreMultiplierPercentForLevel per level above the first) and bought skins
     /// (SkinsConfig.ScoreMultiplierPercentForSkin per skin beyond the first). The total is
     /// distance plus all coins, raised by that percent, as the game-over panel counts it up.
-    /// Quests completed in the run but not yet paid (at game over, before the quest summary)
-    /// count as paid, so the total is the same before and after the summary.
+    /// Quests completed in the run but not yet summed (at game over, or during the quest summary)
+    /// count as paid, so the total is the same before, during and after the summary.
     /// </summary>
     public static class ScoreCalculator
     {
@@ -27,7 +27,7 @@ namespace Zalvevex.DolphyDash
                 Distance = player.Distance,
                 HighestJump = Mathf.RoundToInt(player.HighestJump),
                 Coins = player.FishTaken,
-                CoinsFromQuests = quests.CoinsFromQuestsInLastRun + unpaid.Sum(q => ((QuestWithAwardImplementation)q).GetAwardAmount()),
+                CoinsFromQuests = quests.CoinsFromQuestsInLastRun + quests.QuestsCompletedInRun.Distinct().Sum(q => ((QuestWithAwardImplementation)q).GetAwardAmount()),
                 LevelMultiplier = (quests.LevelAfter(unpaid.Count).Level - 1) * config.QuestsConfig.ScoreMultiplierPercentForLevel
                     + Mathf.Max(0, Manager<SkinManager>.Instance.SkinsBoughtCount - 1) * config.SkinsConfig.ScoreMultiplierPercentForSkin
             };

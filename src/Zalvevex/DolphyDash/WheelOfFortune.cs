@@ -123,11 +123,11 @@ namespace Zalvevex.DolphyDash
 				float vel;
 				if (velocity < 0)
 				{
-					vel = velocity * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount;
+					vel = velocity * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
 				}
 				else
 				{
-					vel = (velocity + 1) * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount;
+					vel = (velocity + 1) * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
 				}
 
 				time = 2 * (int)((5.0f + Mathf.Abs(velocity)) / 2.0f);

@@ -11,7 +11,7 @@ namespace Zalvevex.DolphyDash
 	{
 		public static BetterEvent<int> SpinCountChanged = new BetterEvent<int>(10);
 		public static BetterEvent FreeSpinReady = new BetterEvent(10);
-		public static BetterEvent FreeSpinsClaimed = new BetterEvent(10);
+		public static BetterEvent<int> FreeSpinsClaimed = new BetterEvent<int>(10);
 		const string SPIN_COUNT = "wheelOfFortune.SpinCount";
 		const string LAST_FREE_SPIN_TIME = "wheelOfFortune.LastFreeSpinTime";
 
@@ -91,7 +91,7 @@ namespace Zalvevex.DolphyDash
 				LastFreeSpinTime = LastFreeSpinTime.AddSeconds(freeSpinCount * _freeSpinDelay);
 				PersistentStorage.SetDate(LAST_FREE_SPIN_TIME, LastFreeSpinTime);
 				ScheduleNextFreeSpin();
-				FreeSpinsClaimed.Invoke();
+				FreeSpinsClaimed.Invoke(freeSpinCount);
 			}
 		}
 

@@ -225,11 +225,7 @@ namespace Zalvevex.DolphyDash.Scenes
             play.gameObject.AddComponent<HardwareButton>();
             Set(play.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
             Set(panel, "_playButton", play);
-            var home = Button(go, "HomeButton", () =>
-            {
-                AdvertisingFlowController.Instance.CacheInterstitial();
-                AdvertisingFlowController.Instance.ShowNonIncentivizedAd();
-            });
+            var home = Button(go, "HomeButton", () => AdvertisingFlowController.Instance.ShowNonIncentivizedAd());
             Set(home.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", menu);
             Set(panel, "_skipTweenButton", Button(go, "SkipButton"));
             return panel;
