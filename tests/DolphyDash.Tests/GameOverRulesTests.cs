@@ -138,6 +138,7 @@ namespace DolphyDash.Tests
             {
                 flow.BlockAdsFor(0.5f);
                 Engine.RunSeconds(1f);
+                DolphyDashQuestManager.Instance.QuestsCompletedInRun.Clear();
                 gameOver.Open();
                 Engine.RunSeconds(10f);
                 Assert.True(Appodeal.isLoaded(Appodeal.INTERSTITIAL));

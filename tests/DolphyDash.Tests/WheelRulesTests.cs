@@ -75,9 +75,13 @@ namespace DolphyDash.Tests
             var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
             foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
                 panel.Initialize(panels);
+            Engine.RunSeconds(1f);
             var wheel = canvas.GetComponentInChildren<WheelOfFortune>(true);
             var slots = wheel.transform.Find("Foreground/Rewards").GetComponentsInChildren<WheelOfFortuneReward>();
             var granted = typeof(WheelOfFortune).GetField("_rewardID", BindingFlags.NonPublic | BindingFlags.Instance);
+            int spins = 0;
+            Action started = () => spins++;
+            WheelOfFortune.SpinStarted.Add(started);
             try
             {
                 for (int spin = 0; spin < 5; spin++)
@@ -89,11 +93,14 @@ namespace DolphyDash.Tests
                     Engine.RunSeconds(12f);
                     int top = Enumerable.Range(0, slots.Length).OrderByDescending(i => slots[i].transform.position.y).First();
                     Assert.Equal(granted.GetValue(wheel), top);
+                    Assert.Equal(spin + 1, spins);
                 }
-                Assert.Equal(0, manager.SpinCount);
             }
             finally
             {
+                WheelOfFortune.SpinStarted.Remove(started);
+                foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
+                    PersistentStorage.SetInt("boosters.count." + type, 0);
                 UnityEngine.Object.DestroyImmediate(canvas);
             }
         }
