@@ -61,6 +61,7 @@ namespace Zalvevex
             _sequences = JsonUtility.FromJson<SequencesData>(file != null ? file.text : "{}").sequences;
             TutorialEvent.Add(e => _lastEvent = e);
             GameMaster.GameStarted.Add(() => RunReady(SequenceType.Gameplay));
+            BootStrapper.OnGameInitialized += () => RunReady(SequenceType.MainMenu);
             GameMaster.GameStateChanged.Add(state =>
             {
                 if (state == eGameState.eGameState_Menu)

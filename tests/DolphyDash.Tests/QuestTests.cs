@@ -27,6 +27,7 @@ namespace DolphyDash.Tests
             Assert.DoesNotContain("Quest added: ", restart);
             Assert.Single(Regex.Matches(restart, "Quest completed: "));
             Assert.Contains("LevelUpRewardPanel/NewLevel/Level: 2", restart);
+            Assert.Matches(@"tutorial_start \{tutorial_id=WHEEL_OF_FORTUNE\}[\s\S]*game_start", restart);
         }
 
         [Fact]
@@ -34,7 +35,7 @@ namespace DolphyDash.Tests
         {
             using var game = new GameRun();
             var screens = game.Play(FirstRun + SecondRun + "CompleteQuest 2\nwait 50\nscreen\nclick LevelUpRewardPanel\nwait 2\nscreen\n" +
-                                    "click LevelUpRewardPanel\nwait 2\nclick HomeButton\nwait 1\nSetLevel 5\nclick LevelRewardsButton\nwait 1\nscreen\nquit\n",
+                                    "click LevelUpRewardPanel\nwait 2\nclick NewQuestButton\nwait 3\nclick HomeButton\nwait 1\nSetLevel 5\nclick LevelRewardsButton\nwait 1\nscreen\nquit\n",
                 ("DOLPHY_SEED", "1")).Split("--- screen ---");
             int Coins(string screen) => int.Parse(Regex.Match(screen, @"CoinsLabel/Amount: (\d+)").Groups[1].Value);
 
@@ -46,6 +47,7 @@ namespace DolphyDash.Tests
             Assert.Contains("LevelRewardsPanel/Level: 5", screens[3]);
             Assert.Matches(@"LevelRewardsElement\(Clone\)/Level: 6\n.*Slot1/Amount: 1x\n.*Slot2/Amount: 150", screens[3]);
             Assert.DoesNotContain("LevelRewardsElement(Clone)/Level: 5", screens[3]);
+            Assert.Matches(@"ad_complete \{rewarded=True, network=Appodeal, placement_id=NewQuest\}[^>]*Quest added: ", screens[2]);
         }
     }
 }

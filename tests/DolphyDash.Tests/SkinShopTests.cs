@@ -8,11 +8,11 @@ namespace DolphyDash.Tests
         private const string Shop = "MenuCanvas/DolphinShopPanel/";
 
         [Fact]
-        public void BuyingASkinWithCoinsOwnsAndEquipsItAcrossARestart()
+        public void BuyingASkinWithCoinsOwnsAndEquipsItAcrossARestartAndItsPlayButtonOpensTheBoosters()
         {
             using var game = new GameRun();
             var first = game.Play("wait 3\nAddFishCoin 1000\nclick ShopButton\nwait 1\n" + NextSkin + "screen\n" +
-                                  "click BuySoftButton\nwait 2\nscreen\nquit\n").Split("--- screen ---");
+                                  "click BuySoftButton\nwait 2\nscreen\nclick DolphinShopPanel/BottomPanel/PlayButton\nwait 1\nscreen\nquit\n").Split("--- screen ---");
             var second = game.Play("wait 3\nclick ShopButton\nwait 1\nscreen\n" + NextSkin + "screen\nclick BuyHardButton\nwait 2\nscreen\nquit\n")
                 .Split("--- screen ---");
 
@@ -22,6 +22,7 @@ namespace DolphyDash.Tests
             Assert.Contains(Shop + "SkinsCount: 2/22", first[2]);
             Assert.Contains(Shop + "BottomPanel/PlayButton", first[2]);
             Assert.DoesNotContain("BuySoftButton", first[2]);
+            Assert.Contains("panel MainMenu/MenuCanvas/BoostersPanel", first[3]);
 
             Assert.Contains(Shop + "SkinName: Stripy", second[1]);
             Assert.Contains(Shop + "SkinsCount: 2/22", second[1]);

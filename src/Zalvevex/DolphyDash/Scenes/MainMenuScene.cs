@@ -27,6 +27,9 @@ namespace Zalvevex.DolphyDash.Scenes
             var boosters = BoosterScreen(canvas, menu, inGame);
             var play = Button(menu.gameObject, "PlayButton", () => GameMaster.Instance.ShowBoosters());
             Set(play.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
+            var shopPlay = shop.transform.Find("BottomPanel/PlayButton").GetComponent<Button>();
+            shopPlay.onClick.AddListener(() => GameMaster.Instance.ShowBoosters());
+            Set(shopPlay.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
             Button(menu.gameObject, "MusicButton", () => SoundManager.Instance.MusicIsEnabled = !SoundManager.Instance.MusicIsEnabled);
             Button(menu.gameObject, "SoundButton", () => SoundManager.Instance.SfxIsEnabled = !SoundManager.Instance.SfxIsEnabled);
 
@@ -46,7 +49,7 @@ namespace Zalvevex.DolphyDash.Scenes
             var highscores = UI(canvas, "HighscoresPanel").AddComponent<HighscoresPanel>();
             Set(highscores, "_list", HighscoreList(highscores.gameObject));
             BackButton(highscores.gameObject, menu);
-            Set(Button(menu.gameObject, "OpenHighscoresButton").gameObject.AddComponent<OpenPanelButton>(), "ToOpen", highscores);
+            Set(Button(menu.gameObject, "OpenHighscoresButton").gameObject.AddComponent<OpenHighscoresButton>(), "shopPanel", highscores);
             var managers = UI(canvas, "PanelManager", typeof(PanelManager), typeof(UIManager), typeof(ModalManager));
             Set(managers.GetComponent<UIManager>(), "_continuePanel", continuePanel);
             Set(managers.GetComponent<UIManager>(), "_setUsernamePopup", SetUsernamePopup(canvas));
@@ -186,6 +189,7 @@ namespace Zalvevex.DolphyDash.Scenes
             Set(summary, "_questElementPrefab", Prefabs.Load(Prefabs.CompletedQuest));
             Set(summary, "_coinsLabel", UI(summary.gameObject, "QuestCoins").transform);
             Set(summary, "_skipTweenButton", Button(summary.gameObject, "SkipQuestsButton"));
+            Button(summary.gameObject, "NewQuestButton", () => DolphyDashQuestManager.Instance.GetNextQuestForVideo());
             Set(summary, "_levelUpRewards", levelUpRewards);
             Set(panel, "_questsPanel", summary);
 
