@@ -42,12 +42,15 @@ namespace Opencoding.CommandHandlerSystem
         {
             if (!_commands.TryGetValue(name, out var m)) return false;
             var ps = m.GetParameters();
-            if (args.Length > ps.Length || args.Length < ps.Count(p => !p.HasDefaultValue))
+            object[] values = null;
+            if (args.Length <= ps.Length && args.Length >= ps.Count(p => !p.HasDefaultValue))
+                try { values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray(); }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException) { }
+            if (values == null)
             {
                 UnityEngine.Debug.LogError($"{name} takes {ps.Length} argument(s): {string.Join(", ", ps.Select(p => p.ParameterType.Name + " " + p.Name))}");
                 return true;
             }
-            var values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             m.Invoke(null, values);
             return true;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -88,6 +89,28 @@ namespace DolphyDash.Tests
 
                 Environment.SetEnvironmentVariable("DOLPHY_SERVER", GameServerRun.NoServer);
                 Assert.Equal(new string[] { null }, Download(downloader));
+                UnityEngine.Object.DestroyImmediate(downloader.gameObject);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DOLPHY_SERVER", GameServerRun.NoServer);
+            }
+        }
+
+        [Fact]
+        public void ADownloadCutOffMidFileIsNotImportedAndTheShippedConfigStaysWhole()
+        {
+            TestScene.EnsureGameConfig();
+            var shipped = GameConfig.Instance.FishcoinsPacksConfig.PackDefinitions.Select(p => p.Count).ToList();
+            using var server = new GameServerRun();
+            server.SetConfig("{\"FishcoinsPacksConfig\":{\"PackDefinitions\":[{\"Name\":\"FistfulOfFishcoins\",\"Count\":999,\"GemsPrice\":3}]},\"SkinsConfig\":{\"Sk");
+            Environment.SetEnvironmentVariable("DOLPHY_SERVER", server.Address);
+            try
+            {
+                var downloader = new GameObject("ConfigDownloader").AddComponent<GameConfigDownloader>();
+                Engine.RunSeconds(0.5f);
+                Assert.True(downloader.IsDone);
+                Assert.Equal(shipped, GameConfig.Instance.FishcoinsPacksConfig.PackDefinitions.Select(p => p.Count).ToList());
                 UnityEngine.Object.DestroyImmediate(downloader.gameObject);
             }
             finally

@@ -78,6 +78,8 @@ namespace Zalvevex.Common.HttpClient
         {
             try
             {
+                if (!string.IsNullOrEmpty(json))
+                    JsonUtility.FromJsonOverwrite(json, ScriptableObject.CreateInstance<T>());
                 ImportConfigFunction(json);
             }
             catch (Exception e) when (!string.IsNullOrEmpty(json))
