@@ -36,6 +36,7 @@ namespace Zalvevex.DolphyDash
 			Consts.GameplayParameters.viewRange = Mathf.Abs ((Camera.main.ScreenToWorldPoint (new Vector3 (0, Screen.width, distanceFromCamera)) - Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, distanceFromCamera))).y) * (1 - GameConfigManager.Instance.GameplayConfig.dolphinDistanceFromEdge);
 			Consts.GameplayParameters.viewHeight = Mathf.Abs ((Camera.main.ScreenToWorldPoint (new Vector3 (0, Screen.height, distanceFromCamera)) - Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, distanceFromCamera))).y);
 			ConfigRead.Invoke ();
+			RewindAudio.Rewind (AudioType.Menu);
 			ChangeGameState (eGameState.eGameState_Menu);
 
 			// These subscriptions are made only after the first switch to the menu.

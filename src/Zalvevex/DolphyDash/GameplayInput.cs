@@ -30,7 +30,7 @@ namespace Zalvevex.DolphyDash
         }
 
         int _inputLeft = -1, _inputRight = -1;
-        bool _inputEnabled = true;
+        bool _inputEnabled = false;
         bool _inputRightEnabled = true, _inputLeftEnabled = true;
         float midPosX;
         bool _hasTapped = false;

@@ -8,7 +8,8 @@ namespace Zalvevex.DolphyDash
     /// <summary>
     /// The pause screen, pushed over the in-game panel by its pause button. Opening it stops the
     /// game's time and raises GamePaused; the resume button pops it, which starts the time again
-    /// and raises GameResumed. It holds the music and sound switches.
+    /// and raises GameResumed. While it is open the gameplay input is off and the effects are
+    /// muted. It holds the music and sound switches.
     /// </summary>
     public class PausePanel : Panel
     {
@@ -28,6 +29,7 @@ namespace Zalvevex.DolphyDash
         protected GameObject _soundOffMark;
 
         private bool _isPaused;
+        private bool _inputWasEnabled;
 
         protected override void Awake()
         {
@@ -45,6 +47,9 @@ namespace Zalvevex.DolphyDash
                 return;
 
             _isPaused = true;
+            _inputWasEnabled = GameplayInput.Instance.InputEnabled;
+            GameplayInput.Instance.InputEnabled = false;
+            SoundManager.Instance.PauseSFX(true);
             PauseManager.SetPause(true);
             TrailParticles.SetPaused(true);
             GamePaused.Invoke();
@@ -57,6 +62,8 @@ namespace Zalvevex.DolphyDash
                 return;
 
             _isPaused = false;
+            GameplayInput.Instance.InputEnabled = _inputWasEnabled;
+            SoundManager.Instance.PauseSFX(false);
             PauseManager.SetPause(false);
             TrailParticles.SetPaused(false);
             GameResumed.Invoke();

@@ -203,7 +203,7 @@ namespace Zalvevex.DolphyDash
 
         private void SetSfx(int newValue)
         {
-            DOTween.To(delegate () { float volume; _masterMixer.GetFloat("SfxVolume", out volume); return volume; }, delegate (float x) { _masterMixer.SetFloat("SfxVolume", x); }, newValue, 0.2f);
+            DOTween.To(delegate () { float volume; _masterMixer.GetFloat("SfxVolume", out volume); return volume; }, delegate (float x) { _masterMixer.SetFloat("SfxVolume", x); }, newValue, 0.2f).SetUpdate(true);
         }
 
         private int EnabledToDecibels(bool aEnabled)

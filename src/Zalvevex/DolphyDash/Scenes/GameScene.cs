@@ -75,8 +75,8 @@ namespace Zalvevex.DolphyDash.Scenes
             Trigger(jumpOver, new Vector3(0.5f, 6f, 1f), new Vector3(0f, -3.5f, 0f));
             var existence = Child(dolphin, "ExistenceCollider");
             existence.layer = LayerMask.NameToLayer("ExistenceCollider");
-            Trigger(existence, new Vector3(1f, 100f, 10f), Vector3.zero);
-            existence.transform.localPosition = new Vector3(-15f, 0f, 0f);
+            Trigger(existence, new Vector3(8f, 100f, 10f), Vector3.zero);
+            existence.transform.localPosition = new Vector3(-18.5f, 0f, 0f);
             var movement = dolphin.AddComponent<PlayerMovementComponent>();
             Set(movement, "_particlesJumpInPrefab", Prefabs.Load(Prefabs.SplashParticles));
             Set(movement, "_particlesJumpOutPrefab", Prefabs.Load(Prefabs.SplashParticles));

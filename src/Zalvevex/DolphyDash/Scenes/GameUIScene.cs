@@ -27,7 +27,17 @@ namespace Zalvevex.DolphyDash.Scenes
             var lifes = UI(hud, "Lifes").AddComponent<LifesPanel>();
             Set(lifes, "_lifeIconPrefab", Prefabs.Load(Prefabs.LifeIcon));
 
-            UI(hud, "GoldRushSlider", typeof(Slider)).AddComponent<TrashSliderController>();
+            var goldRush = UI(hud, "GoldRushSlider", typeof(Slider));
+            var slider = goldRush.AddComponent<TrashSliderController>();
+            Set(slider, "_slider", goldRush.GetComponent<Slider>());
+            Set(slider, "_progressText", Text(goldRush, "Progress"));
+            var handle = UI(goldRush, "Handle", typeof(Image));
+            Set(slider, "_handlerImage", handle);
+            Set(slider, "_handlerImageBolt", UI(handle, "Bolt", typeof(Image)).transform);
+            Set(slider, "_steadyHandlerImage", UI(goldRush, "SteadyHandle", typeof(Image)));
+            Set(slider, "_greenFillImage", UI(goldRush, "GreenFill", typeof(Image)));
+            Set(slider, "_glowImage", UI(goldRush, "Glow", typeof(Image)).transform);
+            goldRush.SetActive(false);
             var icon = UI(hud, "GoldRushIcon", typeof(AudioSource)).AddComponent<GoldRushIcon>();
             Set(icon, "_shards", new[] { UI(icon.gameObject, "Shard1"), UI(icon.gameObject, "Shard2"), UI(icon.gameObject, "Shard3") });
             Set(icon, "_particles", UI(icon.gameObject, "Particles", typeof(ParticleSystem)).AddComponent<TimeScaleIndependentParticle>());

@@ -24,6 +24,7 @@ namespace Zalvevex.DolphyDash.Scenes
         public const string HardCurrencyParticle = "UI/HardCurrencyParticle";
         public const string SplashParticles = "Effects/SplashParticles";
         public const string SplashSound = "Effects/SplashSound";
+        public const string PickupBlowEffect = "Effects/PickupBlow";
 
         public static void Register()
         {
@@ -67,6 +68,7 @@ namespace Zalvevex.DolphyDash.Scenes
             PlayerHost.RegisterPrefab(LifeIcon, () => new GameObject("LifeIcon", typeof(RectTransform), typeof(Image)));
             PlayerHost.RegisterPrefab(SplashParticles, () => new GameObject("SplashParticles", typeof(ParticleSystem), typeof(ParticleScalledBurst)));
             PlayerHost.RegisterPrefab(SplashSound, () => new GameObject("SplashSound", typeof(AudioSource)));
+            PlayerHost.RegisterPrefab(PickupBlowEffect, () => new GameObject("PickupBlow", typeof(PickupBlow)));
             foreach (Skin skin in System.Enum.GetValues(typeof(Skin)))
                 PlayerHost.RegisterPrefab("Bodies/Models/" + skin, () => BuildSkinModel(skin));
         }
@@ -102,6 +104,7 @@ namespace Zalvevex.DolphyDash.Scenes
             var coin = go.GetComponent<Coin>();
             coin.objectID = ObjectID.Pickup;
             coin.type = SceneObject.ObjectType.Pickup;
+            SceneBuilder.Set(coin, "_pickupBlow", Load(PickupBlowEffect).GetComponent<PickupBlow>());
             go.AddComponent<MagnetTarget>();
             return go;
         }
