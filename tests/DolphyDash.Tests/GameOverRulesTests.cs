@@ -1,11 +1,9 @@
 using System.Linq;
-using System.Reflection;
 using AppodealAds.Unity.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zalvevex.Common;
-using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
 using Zalvevex.DolphyDash.Scenes;
 
@@ -126,14 +124,8 @@ namespace DolphyDash.Tests
             ads.SetActive(true);
             var flow = new GameObject("Flow").AddComponent<AdvertisingFlowController>();
             flow.ConfigParams = new AdvertisingParameters { NonIncentivizedAdIntervalGames = 1, NonIncentivizedAdIntervalSec = 1, MinGameProgress = 0 };
-            var canvas = SceneBuilder.Root("MenuCanvas");
-            var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
-            var gameOver = (GameOverPanel)typeof(MainMenuScene).GetMethod("GameOverPanel", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { canvas, menu, menu, null });
-            canvas.SetActive(true);
-            var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
-            foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
-                panel.Initialize(panels);
+            var (canvas, part) = TestScene.MenuPart("GameOverPanel", (c, menu) => new object[] { c, menu, menu, null });
+            var gameOver = (GameOverPanel)part;
             try
             {
                 flow.BlockAdsFor(0.5f);

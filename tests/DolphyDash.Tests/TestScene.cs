@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
 using Zalvevex.DolphyDash.Config;
 using Zalvevex.DolphyDash.Scenes;
@@ -21,6 +22,22 @@ namespace DolphyDash.Tests
             GameScene.Build();
             GameUIScene.Build();
             Engine.RunSeconds(1f);
+        }
+
+        /// <summary>
+        /// Builds a part of the MainMenu scene with its builder (args: the canvas and a bare menu panel), on a canvas of its
+        /// own, activates it and initializes its panels as the scene's PanelManager does; returns the canvas and the part.
+        /// </summary>
+        public static (GameObject Canvas, object Part) MenuPart(string builder, System.Func<GameObject, Panel, object[]> args)
+        {
+            var canvas = SceneBuilder.Root("MenuCanvas");
+            var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
+            var part = typeof(MainMenuScene).GetMethod(builder, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args(canvas, menu));
+            canvas.SetActive(true);
+            var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
+            foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
+                panel.Initialize(panels);
+            return (canvas, part);
         }
 
         public static void EnsureGameConfig()

@@ -4,9 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Zalvevex.Common;
-using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
-using Zalvevex.DolphyDash.Scenes;
 
 namespace DolphyDash.Tests
 {
@@ -68,13 +66,7 @@ namespace DolphyDash.Tests
         {
             var manager = StartWheel(0);
             manager.AddSpin(5);
-            var canvas = SceneBuilder.Root("MenuCanvas");
-            var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
-            typeof(MainMenuScene).GetMethod("WheelOfFortune", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { canvas, menu });
-            canvas.SetActive(true);
-            var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
-            foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
-                panel.Initialize(panels);
+            var canvas = TestScene.MenuPart("WheelOfFortune", (c, menu) => new object[] { c, menu }).Canvas;
             Engine.RunSeconds(1f);
             var wheel = canvas.GetComponentInChildren<WheelOfFortune>(true);
             var slots = wheel.transform.Find("Foreground/Rewards").GetComponentsInChildren<WheelOfFortuneReward>();

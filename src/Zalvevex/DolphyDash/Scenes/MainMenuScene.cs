@@ -27,9 +27,7 @@ namespace Zalvevex.DolphyDash.Scenes
             var boosters = BoosterScreen(canvas, menu, inGame);
             var play = Button(menu.gameObject, "PlayButton", () => GameMaster.Instance.ShowBoosters());
             Set(play.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
-            var shopPlay = shop.transform.Find("BottomPanel/PlayButton").GetComponent<Button>();
-            shopPlay.onClick.AddListener(() => GameMaster.Instance.ShowBoosters());
-            Set(shopPlay.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
+            Set(shop.transform.Find("BottomPanel/PlayButton").gameObject.AddComponent<OpenPanelButton>(), "ToOpen", boosters);
             Button(menu.gameObject, "MusicButton", () => SoundManager.Instance.MusicIsEnabled = !SoundManager.Instance.MusicIsEnabled);
             Button(menu.gameObject, "SoundButton", () => SoundManager.Instance.SfxIsEnabled = !SoundManager.Instance.SfxIsEnabled);
 
@@ -134,7 +132,7 @@ namespace Zalvevex.DolphyDash.Scenes
             Set(shop, "_skinHardPrice", Text(buyHard.gameObject, "HardPriceText"));
             Set(shop, "_hardCurrencyIcon", UI(buyHard.gameObject, "HardIcon", typeof(Image)));
             Set(shop, "_equipButton", Button(bottom, "EquipButton"));
-            Set(shop, "_playButton", Button(bottom, "PlayButton"));
+            Set(shop, "_playButton", Button(bottom, "PlayButton", () => GameMaster.Instance.ShowBoosters()));
             Set(shop, "_skinStats", SkinStats(bottom));
             Set(shop, "_multiplier", Text(go, "Multiplier"));
             Set(shop, "_skinsCount", Text(go, "SkinsCount"));
