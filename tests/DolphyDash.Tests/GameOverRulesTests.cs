@@ -19,6 +19,8 @@ namespace DolphyDash.Tests
             DolphyDashQuestManager.SetLevel(3);
             try
             {
+                DolphyDashQuestManager.ClearQuests();
+                DolphyDashQuestManager.Instance.QuestsCompletedInRun.Clear();
                 GameMaster.Instance.StartGame();
                 PlayerMovementComponent.PositionChanged.Invoke(new Vector3(200f, -7f, 0f));
                 for (int i = 0; i < 10; i++)
