@@ -19,7 +19,8 @@ namespace Zalvevex.DolphyDash
         {
             var player = Manager<PlayerScoreComponent>.Instance;
             var quests = DolphyDashQuestManager.Instance;
-            var unpaid = quests.QuestsCompletedInRun.Distinct().Where(q => quests.ActiveQuests.Contains(q)).ToList();
+            var completed = quests.QuestsCompletedInRun.Distinct().ToList();
+            var unpaid = completed.Where(q => quests.ActiveQuests.Contains(q)).ToList();
             var config = Manager<GameConfigManager>.Instance;
 
             var score = new CumulativeScore
@@ -27,7 +28,7 @@ namespace Zalvevex.DolphyDash
                 Distance = player.Distance,
                 HighestJump = Mathf.RoundToInt(player.HighestJump),
                 Coins = player.FishTaken,
-                CoinsFromQuests = quests.CoinsFromQuestsInLastRun + quests.QuestsCompletedInRun.Distinct().Sum(q => ((QuestWithAwardImplementation)q).GetAwardAmount()),
+                CoinsFromQuests = quests.CoinsFromQuestsInLastRun + completed.Sum(q => ((QuestWithAwardImplementation)q).GetAwardAmount()),
                 LevelMultiplier = (quests.LevelAfter(unpaid.Count).Level - 1) * config.QuestsConfig.ScoreMultiplierPercentForLevel
                     + Mathf.Max(0, Manager<SkinManager>.Instance.SkinsBoughtCount - 1) * config.SkinsConfig.ScoreMultiplierPercentForSkin
             };
