@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 using Zalvevex.Common;
 using Zalvevex.DolphyDash;
+using Zalvevex.DolphyDash.Scenes;
 
 namespace DolphyDash.Tests
 {
@@ -14,6 +15,7 @@ namespace DolphyDash.Tests
         public int Bucket;
         public bool Ready = true;
         public bool FailsToInitialize;
+        public AdType? Disabled;
         public int Shown;
         public readonly List<AdType> ShownTypes = new List<AdType>();
 
@@ -26,7 +28,7 @@ namespace DolphyDash.Tests
 
         public override bool IsSupported(AdType type) => true;
         public override bool IsReady(AdType type) => IsInitialized && Ready;
-        public override AdProviderParameters GetParameters(AdType type) => new AdProviderParameters(Bucket, true);
+        public override AdProviderParameters GetParameters(AdType type) => new AdProviderParameters(Bucket, type != Disabled);
         public override void ProvideInterstitial(bool cacheNext = true) => Show(AdType.Interstitial);
         public override void ProvideSkipable(bool cacheNext = true) => Show(AdType.VideoSkipable);
         public override void ProvideNonSkipable(bool cacheNext = true) => Show(AdType.VideoNonSkipable);
@@ -79,6 +81,45 @@ namespace DolphyDash.Tests
             Assert.Same(best, pool.ProvideAd(Video));
             Assert.Equal(2, best.Shown);
             Assert.False(other.IsInitialized);
+        }
+
+        [Fact]
+        public void EachPoolTakesOnlyTheProvidersEnabledForItsType()
+        {
+            var videoOnly = Provider("VideoOnly", 1);
+            videoOnly.Disabled = AdProvider.AdType.Interstitial;
+            var pool = new AdProvidersPool(1);
+            pool.SetProviders(new AdProvider[] { videoOnly });
+
+            Assert.Null(pool.ProvideAd(AdProvider.AdType.Interstitial));
+            Assert.Same(videoOnly, pool.ProvideAd(Video));
+        }
+
+        [Fact]
+        public void AnAppodealRewardedVideoIsReportedOnceWhenItClosesNotWhenItFinishes()
+        {
+            foreach (var old in UnityEngine.Object.FindObjectsOfType<AdController>(true))
+                UnityEngine.Object.DestroyImmediate(old.gameObject);
+            var ads = SceneBuilder.Root("Ads");
+            var controller = ads.AddComponent<AdController>();
+            var appodeal = SceneBuilder.Child(ads, "Appodeal", typeof(AppodealProvider)).GetComponent<AppodealProvider>();
+            ads.SetActive(true);
+            var results = new List<bool>();
+            try
+            {
+                Engine.RunSeconds(0.5f);
+                controller.ShowVideo(Video, results.Add, false, "Test", true);
+                Engine.RunFrames(1);
+                appodeal.onRewardedVideoFinished(1, "reward");
+                Engine.RunFrames(1);
+                Assert.Empty(results);
+                Engine.RunFrames(3);
+                Assert.Equal(new[] { true }, results);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(ads);
+            }
         }
 
         [Fact]

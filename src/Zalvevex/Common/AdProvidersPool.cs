@@ -97,7 +97,7 @@ namespace Zalvevex.Common
         /// </summary>
         protected void AddProvider(AdProvider.AdType type, AdProvider provider)
         {
-            AdProviderParameters providerParameters = provider.GetParameters(AdProvider.AdType.Interstitial);
+            AdProviderParameters providerParameters = provider.GetParameters(type);
 
             if (!provider.IsSupported(type) || !providerParameters.enabled)
                 return;

@@ -441,7 +441,7 @@ namespace Zalvevex.Common
 
             AddCustomEventData(eventData);
 
-            LogEvent("consumalbe_acquired", m_EventData);
+            LogEvent("consumable_acquired", m_EventData);
         }
         
         /// <summary>

@@ -56,7 +56,7 @@ namespace Zalvevex.Common
         {
             base.Initialize();
 
-            _appId = android_api_key;
+            _appId = Application.platform == RuntimePlatform.IPhonePlayer ? ios_api_key : android_api_key;
 
             Appodeal.setInterstitialCallbacks(this);
 
@@ -206,11 +206,10 @@ namespace Zalvevex.Common
         }
 
         /// <summary>
-        /// Leaves _skipped as it is, so on its own this leads to a rewarded notification in Update.
+        /// The reward is reported once, when the video closes (onRewardedVideoClosed).
         /// </summary>
         public void onRewardedVideoFinished(int amount, string name)
         {
-            _finished = true;
         }
 
         #endregion

@@ -10,8 +10,8 @@ namespace Zalvevex.Common
         [SerializeField] protected string _abServerDownload;
         [SerializeField] protected string _gameServerAddress;
 
-        public string AbServerUploadConfigEndpoint => Path.Combine(_abServerAddress, _abServerUpload);
-        public string AbServerDownloadConfigEndpoint => Path.Combine(_abServerAddress, _abServerDownload);
+        public string AbServerUploadConfigEndpoint => _abServerAddress.TrimEnd('/') + "/" + _abServerUpload;
+        public string AbServerDownloadConfigEndpoint => _abServerAddress.TrimEnd('/') + "/" + _abServerDownload;
         public string GameServerAddress => _gameServerAddress;
     }
 }

@@ -14,7 +14,8 @@ namespace Zalvevex.Common
 		{
 			this._minutes--;
 			this.setTimerText(this._minutes);
-			this._timerTask = Timer.InvokeDelayed(60, this.updateTimerText, true);
+			if (this._minutes > 0)
+				this._timerTask = Timer.InvokeDelayed(60, this.updateTimerText, true);
 		}
 
 		private void setTimerText(int aMinutes)
