@@ -139,12 +139,14 @@ namespace DolphyDash.Tests
             File.WriteAllText(Path.Combine(dir, "inputConfig.txt"),
                 "screenResolutionX:1600\nscreenResolutionY:1000\nscreenPositionX:0.25\nscreenPaddingTop:0.1\nscreenPaddingBot:0.2\nunknownKey:7\n");
             var previous = Directory.GetCurrentDirectory();
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
             var offset = Vector2.zero;
             System.Action<Vector2> record = value => offset = value;
             PanelInputManager.OffsetChanged.Add(record);
             try
             {
                 Directory.SetCurrentDirectory(dir);
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
                 var manager = new GameObject("PanelInputManager").AddComponent<PanelInputManager>();
                 Engine.RunSeconds(0.1f);
 
@@ -157,6 +159,7 @@ namespace DolphyDash.Tests
             finally
             {
                 PanelInputManager.OffsetChanged.Remove(record);
+                System.Globalization.CultureInfo.CurrentCulture = culture;
                 Directory.SetCurrentDirectory(previous);
                 Screen.SetResolution(1280, 720, false);
                 Directory.Delete(dir, true);

@@ -4,6 +4,7 @@ using Xunit;
 using Zalvevex.Common;
 using Zalvevex.Common.GUI;
 using Zalvevex.DolphyDash;
+using Zalvevex.DolphyDash.Scenes;
 
 namespace DolphyDash.Tests
 {
@@ -25,6 +26,60 @@ namespace DolphyDash.Tests
             panel.Initialize(manager);
             panel.gameObject.SetActive(false);
             return panel;
+        }
+
+        /// <summary>The handlers that a static event (a BetterEvent or a C# event) of the type holds.</summary>
+        private static int Handlers(System.Type owner, string name, object instance = null)
+        {
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic |
+                                                      System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance;
+            var value = owner.GetField(name, all).GetValue(instance);
+            if (value == null || value is System.Delegate)
+                return (value as System.Delegate)?.GetInvocationList().Length ?? 0;
+            return ((System.Collections.ICollection)value.GetType().GetField("_handlers", all).GetValue(value)).Count;
+        }
+
+        [Fact]
+        public void DestroyedScreenPartsLetGoOfTheStaticEvents()
+        {
+            TestScene.EnsureGameConfig();
+            var users = Manager<UserManager>.Instance;
+            var events = new (System.Type, string, object)[]
+            {
+                (typeof(LocalizationManager), "OnLanguageChange", null), (typeof(PauseManager), "StatusChanged", null),
+                (typeof(GoldRushManager), "ShardCollected", null), (typeof(GameMaster), "GameEnded", null),
+                (typeof(PlayerScoreComponent), "ScoreChanged", null), (typeof(GameMaster), "GameStateChanged", null),
+                (typeof(ServerHighscoreList), "OnLeaderboardsDownloaded", null), (typeof(SharknadoSpawner), "SharkAttackStarted", null),
+                (typeof(GoldRushManager), "GoldRushEnded", null), (typeof(WheelOfFortuneManager), "SpinCountChanged", null),
+                (typeof(WheelOfFortuneManager), "FreeSpinReady", null), (typeof(NetworkManager), "OnConnectionStatusChanged", null),
+                (typeof(UserManager), "UsernameChanged", users),
+            };
+            var before = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(events, e => Handlers(e.Item1, e.Item2, e.Item3)));
+
+            var root = SceneBuilder.Root("Parts");
+            System.Func<string, GameObject, object> menuPart = (builder, parent) => typeof(MainMenuScene)
+                .GetMethod(builder, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { parent });
+            Object.Instantiate(Prefabs.Load(Prefabs.PurchaseFishCoins), root.transform).SetActive(true);
+            menuPart("BoosterElements", root);
+            var highscores = (ServerHighscoreList)menuPart("HighscoreList", root);
+            var wheel = SceneBuilder.UI(root, "WheelOfFortunePanel").AddComponent<WheelOfFortunePanel>();
+            menuPart("Clock", wheel.gameObject);
+            var slider = SceneBuilder.UI(root, "Slider", typeof(UnityEngine.UI.Slider));
+            slider.GetComponent<UnityEngine.UI.Slider>().handleRect = SceneBuilder.UI(slider, "Handle").GetComponent<RectTransform>();
+            slider.AddComponent<HighscoresSlider>();
+            SceneBuilder.UI(root, "Hud").AddComponent<HudController>();
+            SceneBuilder.Child(root, "Sharks", typeof(ParticleSystem), typeof(SharknadoIndicator));
+            var icon = SceneBuilder.UI(root, "GoldRushIcon", typeof(AudioSource)).AddComponent<GoldRushIcon>();
+            SceneBuilder.Set(icon, "_shards", new[] { SceneBuilder.UI(root, "A"), SceneBuilder.UI(root, "B"), SceneBuilder.UI(root, "C") });
+            root.SetActive(true);
+            highscores.Init();
+            wheel.Initialize(SceneBuilder.UI(root, "PanelManager").AddComponent<PanelManager>());
+            wheel.Open();
+            Engine.RunFrames(2);
+
+            Object.DestroyImmediate(root);
+            for (int i = 0; i < events.Length; i++)
+                Assert.True(before[i] == Handlers(events[i].Item1, events[i].Item2, events[i].Item3), events[i].Item2);
         }
 
         [Fact]

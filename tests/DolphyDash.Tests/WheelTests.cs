@@ -12,7 +12,8 @@ namespace DolphyDash.Tests
         {
             using var game = new GameRun();
             var screens = game.Play("wait 3\nscreen\nwait 120\nclick WheelButton\nwait 2\nscreen\nclick NewSpinPopup\nwait 1\nclick SpinButton\nwait 14\nscreen\n" +
-                                    "click DoubleRewardButton\nwait 3\nscreen\nclick CloseButton\nwait 1\nclick SpinButton\nwait 1\nscreen\nquit\n",
+                                    "click DoubleRewardButton\nwait 3\nscreen\nclick CloseButton\nwait 1\nclick SpinButton\nwait 1\nscreen\n" +
+                                    "wait 120\nscreen\nclick NewSpinPopup\nwait 1\nclick SpinButton\nwait 14\nquit\n",
                 ("DOLPHY_SEED", "1")).Split("--- screen ---");
             var lastFreeSpin = Saved(game.SavedData, "wheelOfFortune.LastFreeSpinTime");
             var restart = game.Play("wait 3\nscreen\nquit\n");
@@ -28,6 +29,7 @@ namespace DolphyDash.Tests
             Assert.Contains("WheelOfFortunePanel/SpinsCount: 0", screens[5]);
             Assert.Contains("SpinButton (not interactable)", screens[5]);
             Assert.Contains("CoinsLabel/Amount: 200", screens[5]);
+            Assert.Contains("NewSpinPopup/TapToContinue: Tap to continue", screens[6]);
 
             Assert.Equal("0", Saved(game.SavedData, "wheelOfFortune.SpinCount"));
             Assert.Equal(lastFreeSpin, Saved(game.SavedData, "wheelOfFortune.LastFreeSpinTime"));

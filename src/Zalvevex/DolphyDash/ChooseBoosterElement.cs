@@ -62,6 +62,10 @@ namespace Zalvevex.DolphyDash {
 			LocalizationManager.OnLanguageChange += RefreshDescriptionLoc;
 		}
 
+		private void OnDestroy() {
+			LocalizationManager.OnLanguageChange -= RefreshDescriptionLoc;
+		}
+
 		private void RefreshDescriptionLoc() {
 			_descLabel.SetText(LocalizationManager.GetLocalizedText(
 				string.Format(BOOSTER_DESC_LOCCODE_PATTERN, _boosterConfig.Codename)));

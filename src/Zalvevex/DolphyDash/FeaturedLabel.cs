@@ -21,6 +21,11 @@ namespace Zalvevex.DolphyDash
             LocalizationManager.OnLanguageChange += RefreshText;
         }
 
+        private void OnDestroy()
+        {
+            LocalizationManager.OnLanguageChange -= RefreshText;
+        }
+
         private void RefreshText()
         {
             BestValueLabel.GetComponent<TextMeshProUGUI>().SetText(LocalizationManager.GetLocalizedText(BestValueLocCode));

@@ -51,6 +51,13 @@ namespace Zalvevex.DolphyDash
             _currentShard = 0;
         }
 
+        private void OnDestroy()
+        {
+            GoldRushManager.ShardCollected.Remove(ShardCollected);
+            GameMaster.GameEnded.Remove(GameEnded);
+            PauseManager.StatusChanged -= Paused;
+        }
+
         private void Paused(bool isPaused)
         {
             if (isPaused)

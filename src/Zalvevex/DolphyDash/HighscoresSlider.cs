@@ -16,6 +16,11 @@ namespace Zalvevex.DolphyDash
             ServerHighscoreList.OnLeaderboardsDownloaded.Add(Load);
         }
 
+        private void OnDestroy()
+        {
+            ServerHighscoreList.OnLeaderboardsDownloaded.Remove(Load);
+        }
+
         private void OnEnable()
         {
             _slider.handleRect.gameObject.SetActive(false);

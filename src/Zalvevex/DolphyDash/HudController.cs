@@ -34,6 +34,11 @@ public class HudController : MonoBehaviour {
 		HideHudObjects();
 	}
 
+	private void OnDestroy() {
+		PlayerScoreComponent.ScoreChanged.Remove(SetDistance);
+		GameMaster.GameStateChanged.Remove(OnGameStateChanged);
+	}
+
 	private void OnGameStateChanged(eGameState obj) {
 		if (obj == eGameState.eGameState_BoosterScreen) {
 			HideHudObjects();

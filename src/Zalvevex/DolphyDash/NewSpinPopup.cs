@@ -60,7 +60,7 @@ namespace Zalvevex.DolphyDash {
         public void SetSpins(int count) {
             _freeSpinsCountPanel.SetupIcons(count);
             _text.text = count.ToString() + "x " + LocalizationManager.GetLocalizedText("SpinReward");
-            _rewardTween.Play();
+            _rewardTween.Restart();
         }
 
         void PlaySparks() {

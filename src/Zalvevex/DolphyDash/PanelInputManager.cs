@@ -90,15 +90,15 @@ namespace Zalvevex.DolphyDash
                     }
                     else if (line[0] == KEY_SCREEN_PADDING_TOP)
                     {
-                        paddingTop = float.Parse(line[1]);
+                        paddingTop = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (line[0] == KEY_SCREEN_PADDING_BOT)
                     {
-                        paddingBot = float.Parse(line[1]);
+                        paddingBot = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else if (line[0] == KEY_SCREEN_POSITION_X)
                     {
-                        offsetX = float.Parse(line[1]);
+                        offsetX = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -225,7 +225,9 @@ namespace Zalvevex.DolphyDash
 
         void HandleInput()
         {
-            NetworkLink.SendClientToServer(KEY_INPUT, 1);
+            // A tap's own click comes with its release, which Update has already sent.
+            if (!Input.GetMouseButtonUp(0))
+                NetworkLink.SendClientToServer(KEY_INPUT, 1);
         }
 
         void Update()

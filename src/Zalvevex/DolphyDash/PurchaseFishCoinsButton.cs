@@ -32,6 +32,11 @@ namespace Zalvevex.DolphyDash
             button.onClick.AddListener(OnClick);
         }
 
+        private void OnDestroy()
+        {
+            LocalizationManager.OnLanguageChange -= OnLanguageChanged;
+        }
+
         protected override void Refresh()
         {
 

@@ -106,7 +106,8 @@ namespace Zalvevex.DolphyDash
             {
                 DolphyDashQuestManager.Instance.ClearGivenAwards();
                 HardwareButton.IsActive = true;
-                _skipTweenButton.gameObject.SetActive(false);
+                if (_skipTweenButton != null)
+                    _skipTweenButton.gameObject.SetActive(false);
             });
 
             _tweenSequence = seq;
@@ -114,7 +115,7 @@ namespace Zalvevex.DolphyDash
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape) && _skipTweenButton.gameObject.activeInHierarchy)
+            if (Input.GetKeyDown(KeyCode.Escape) && _skipTweenButton != null && _skipTweenButton.gameObject.activeInHierarchy)
             {
                 FastForwardTween();
             }

@@ -37,6 +37,15 @@ namespace Zalvevex.DolphyDash
             }
         }
 
+        private void OnDestroy()
+        {
+            if (_initialized)
+            {
+                NetworkManager.OnConnectionStatusChanged.Remove(NetworkManager_OnConnectionStatusChanged);
+                Manager<UserManager>.Instance.UsernameChanged.Remove(RefreshUsername);
+            }
+        }
+
         private void RefreshUsername()
         {
             _nick.SetText(Manager<UserManager>.Instance.Username ?? LocalizationManager.GetLocalizedText(ME_LOCCODE));

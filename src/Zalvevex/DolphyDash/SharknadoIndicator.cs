@@ -14,6 +14,12 @@ namespace Zalvevex.DolphyDash
 			GoldRushManager.GoldRushEnded.Add(ParticlesStop);
 		}
 
+		void OnDestroy()
+		{
+			SharknadoSpawner.SharkAttackStarted.Remove(ParticlesPlay);
+			GoldRushManager.GoldRushEnded.Remove(ParticlesStop);
+		}
+
 		void ParticlesPlay()
 		{
 			_particles.Play();

@@ -35,6 +35,12 @@ namespace Zalvevex.DolphyDash
 			UpdateSpinCount(Manager<WheelOfFortuneManager>.Instance.SpinCount);
 		}
 
+		void OnDestroy()
+		{
+			WheelOfFortuneManager.SpinCountChanged.Remove(UpdateSpinCount);
+			WheelOfFortuneManager.FreeSpinReady.Remove(OnFreeSpinReady);
+		}
+
 		void OnEnable()
 		{
 			UpdateSpinCount(Manager<WheelOfFortuneManager>.Instance.SpinCount);
