@@ -124,6 +124,18 @@ namespace DolphyDash.Tests
             Engine.RunFrames(1);
             Assert.False(PanelManager.TransitionsLocked);
             Assert.Single(menu.Calls);
+
+            foreach (var button in new System.Action[]
+            {
+                SceneBuilder.Set(menu.gameObject.AddComponent<Zalvevex.GUI.OpenShopButton>(), "shopPanel", menu).Click,
+                SceneBuilder.Set(menu.gameObject.AddComponent<Zalvevex.GUI.OpenHighscoresButton>(), "shopPanel", menu).Click,
+                SceneBuilder.Set(menu.gameObject.AddComponent<OpenPanelButton>(), "ToOpen", menu).Click,
+            })
+            {
+                button();
+                Assert.False(PanelManager.TransitionsLocked);
+            }
+            Assert.Single(menu.Calls);
             Object.DestroyImmediate(manager.gameObject);
         }
 

@@ -28,6 +28,8 @@ namespace Zalvevex.GUI
                 shopPanel.Open();
                 Manager<AnalyticsManager>.Instance.LogEvent(CommonEvents.SCREEN_HIGHSCORES);
             }
+            else
+                PanelManager.TransitionsLocked = false;
         }
     }
 }

@@ -27,6 +27,8 @@ namespace Zalvevex.GUI
             shopPanel.Open();
             Manager<AnalyticsManager>.Instance.LogEvent(SpecificEvents.DOLPHIN_SHOP);
          }
+         else
+            PanelManager.TransitionsLocked = false;
       }
    }
 }

@@ -23,6 +23,10 @@ namespace Zalvevex.Common.GUI
 				{
 					this.ToOpen.Open();
 				}
+				else
+				{
+					PanelManager.TransitionsLocked = false;
+				}
 			}
 		}
 	}
