@@ -23,6 +23,7 @@ public class FuelRemain : Base
         _positiveRotation = false;
         _positiveOscilation = false;
         _fallingCount = 0;
+        _fadeMat.color = new Color(_fadeMat.color.r, _fadeMat.color.g, _fadeMat.color.b, 1);
 
         _rotationTween.ChangeEndValue(Vector3.forward * 10, 0.5f, true).Play();
         _movingTween.ChangeStartValue(transformCached.position).ChangeEndValue(transformCached.position + Vector3.right + Vector3.down, 0.5f, false).Play();

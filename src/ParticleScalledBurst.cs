@@ -28,6 +28,7 @@ public class ParticleScalledBurst : MonoBehaviour
       ParticleSystem.Burst[] nBursts = new ParticleSystem.Burst[_bursts[i].Length];
       for (int j = 0; j < _bursts[i].Length; j++)
       {
+        nBursts[j] = _bursts[i][j];
         nBursts[j].minCount = (short)(scale * _bursts[i][j].minCount);
         nBursts[j].maxCount = (short)(scale * _bursts[i][j].maxCount);
       }

@@ -4,6 +4,7 @@ using DG.Tweening;
 public class ShiningSFX : MonoBehaviour 
 {
     private static AudioSource _audioSource;
+    private static Tween _fade;
 
 	private void Awake () 
     {
@@ -12,12 +13,14 @@ public class ShiningSFX : MonoBehaviour
 
     public static void Play()
     {
+        _fade.Kill();
         _audioSource.Play();
-        DOTween.To(() => _audioSource.volume, x => _audioSource.volume = x, 1f, 0.2f);
+        _fade = DOTween.To(() => _audioSource.volume, x => _audioSource.volume = x, 1f, 0.2f);
     }
 
     public static void Stop()
     {
-        DOTween.To(() => _audioSource.volume, x => _audioSource.volume = x, 0f, 0.2f).OnComplete(() => _audioSource.Stop());
+        _fade.Kill();
+        _fade = DOTween.To(() => _audioSource.volume, x => _audioSource.volume = x, 0f, 0.2f).OnComplete(() => _audioSource.Stop());
     }
 }

@@ -39,6 +39,40 @@ namespace DolphyDash.Tests
         }
 
         [Fact]
+        public void AScaledSplashBurstKeepsItsTimeAndScalesItsCount()
+        {
+            var splash = new GameObject("Splash");
+            splash.SetActive(false);
+            var particles = splash.AddComponent<ParticleSystem>();
+            particles.emission.SetBursts(new[] { new ParticleSystem.Burst(0.5f, 4, 6) });
+            var burst = splash.AddComponent<ParticleScalledBurst>();
+            splash.SetActive(true);
+
+            burst.ScaleBurst(2f);
+            var scaled = new ParticleSystem.Burst[1];
+            particles.emission.GetBursts(scaled);
+            Assert.Equal((0.5f, (short)8, (short)12), (scaled[0].time, scaled[0].minCount, scaled[0].maxCount));
+            UnityEngine.Object.DestroyImmediate(splash);
+        }
+
+        [Fact]
+        public void AFuelPieceEnabledAgainShowsTheMaterialThatAnEarlierRotationFaded()
+        {
+            var piece = new GameObject("FuelRemain");
+            piece.SetActive(false);
+            var material = new Material();
+            Zalvevex.DolphyDash.Scenes.SceneBuilder.Set(piece.AddComponent<FuelRemain>(), "_fadeMat", material);
+            piece.SetActive(true);
+            Engine.RunSeconds(1.5f);
+            Assert.Equal(0f, material.color.a);
+
+            piece.SetActive(false);
+            piece.SetActive(true);
+            Assert.Equal(1f, material.color.a);
+            UnityEngine.Object.DestroyImmediate(piece);
+        }
+
+        [Fact]
         public void AnObstacleCostsALifeThenTheDolphinIsImmortalForAMomentThenItDies()
         {
             var health = PlayerHealthComponent.Instance;
