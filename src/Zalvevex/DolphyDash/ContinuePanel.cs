@@ -232,7 +232,7 @@ namespace Zalvevex.DolphyDash
 		{
 			_countdownSFXFadeTween.Play();
 			_countdownCallback.Abort();
-			_fill.Pause();
+			_fill.Kill();
 		}
 
 		void ContinueUsed()

@@ -117,7 +117,7 @@ namespace Zalvevex.DolphyDash
 		[CommandHandler]
 		public static void AddHCAnimation()
 		{
-			Instance.CurrencyAdded(100, new Vector2(Screen.width / 2, Screen.height / 2), AnalyticsManager.CurrencyType.Soft);
+			Instance.CurrencyAdded(100, new Vector2(Screen.width / 2, Screen.height / 2), AnalyticsManager.CurrencyType.Premium);
 		}
 	}
 }

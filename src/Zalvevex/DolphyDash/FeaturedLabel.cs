@@ -36,7 +36,7 @@ namespace Zalvevex.DolphyDash
         {
             gameObjectCached.SetActive(isMostPopular || isBestValue);
             BestValueLabel.SetActive(isBestValue && !isMostPopular);
-            MostPopularLabel.SetActive(isMostPopular && !isBestValue);
+            MostPopularLabel.SetActive(isMostPopular);
         }
     }
 }

@@ -282,10 +282,10 @@ namespace Zalvevex.DolphyDash
                 if (isSuccess)
                 {
                     AnalyticsManager.Instance.AdComplete(true, AdController.Instance.CurrentProvider.ToString(), "DoubleCoins");
-                    CurrencyManager.AddFishCoin(Coins);
+                    CurrencyManager.AddFishCoin(Coins - _questCoinsCache);
                     _doublePointsAttentionButton.Off();
                     SetDoubleCoinsButton(false);
-                    PlayDoubledAnimation(Coins * 2);
+                    PlayDoubledAnimation(Coins * 2 - _questCoinsCache);
                 }
                 else
                 {

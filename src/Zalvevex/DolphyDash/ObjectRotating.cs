@@ -81,6 +81,11 @@ namespace Zalvevex.DolphyDash
             _tweener.Pause();
         }
 
+        private void OnDestroy()
+        {
+            _tweener.Kill();
+        }
+
         private void Rotate()
         {
             // The last target becomes the new start, so each turn begins where the previous one

@@ -74,7 +74,7 @@ namespace Zalvevex.DolphyDash
 
             try
             {
-                StreamReader reader = new StreamReader(CONFIG_NAME, System.Text.Encoding.Default);
+                using StreamReader reader = new StreamReader(CONFIG_NAME, System.Text.Encoding.Default);
 
                 while (!reader.EndOfStream)
                 {

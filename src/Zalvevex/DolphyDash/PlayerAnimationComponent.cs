@@ -152,7 +152,7 @@ namespace Zalvevex.DolphyDash
       {
         return;
       }
-      if (_model == null || _model.ToString() != obj.ToString())
+      if (_model == null || _model.name != obj.name + "(Clone)")
       {
         if (_model != null)
         {

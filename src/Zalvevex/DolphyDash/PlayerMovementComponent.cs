@@ -405,7 +405,7 @@ namespace Zalvevex.DolphyDash
 			transformCached.position = positionCached;
 			_bodyTransform.localRotation = Quaternion.LookRotation(Vector3.forward, Vector3.up);
 			_bodyTransform.localPosition = Vector3.left * velocityX * 2.5f;
-			_bodyTransform.DOLocalMove(Vector3.zero, 2.5f, false).SetAutoKill(false).SetUpdate(true).Play();
+			_bodyTransform.DOLocalMove(Vector3.zero, 2.5f, false).SetAutoKill(true).SetUpdate(true).Play();
 			isSwimming = true;
 		}
 	}

@@ -36,12 +36,12 @@ namespace Zalvevex.DolphyDash
                 case RewardType.HardCurrency:
                     int val = int.Parse(aReward.value);
                     Manager<CurrencyManager>.Instance.AddHardCurrency(val);
-                    AnalyticsHelper.LogHardCurrency(val, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin == default(RewardOrigin) ? WheelProductId : LevelProductId);
+                    AnalyticsHelper.LogHardCurrency(val, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
                     break;
                 case RewardType.SoftCurrency:
                     int val2 = int.Parse(aReward.value);
                     Manager<CurrencyManager>.Instance.AddSoftCurrency(val2);
-                    AnalyticsHelper.LogSoftCurrency(val2, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin == default(RewardOrigin) ? WheelProductId : LevelProductId);
+                    AnalyticsHelper.LogSoftCurrency(val2, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
                     break;
                 case RewardType.Skin:
                     Manager<SkinManager>.Instance.UnlockSkin((Skin)Enum.Parse(typeof(Skin), aReward.value));

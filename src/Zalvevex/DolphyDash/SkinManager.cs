@@ -56,6 +56,7 @@ namespace Zalvevex.DolphyDash
         {
             string equippedSkin = PersistentStorage.GetString(SKIN_EQUIPPED_STORAGE_KEY, "Default");
             Skin skin = (Skin)Enum.Parse(typeof(Skin), equippedSkin);
+            EquippedSkin = skin;
             GameObject skinModel = GetSkinModel(skin);
 
             for (int i = 0; i < SkinsCount; i++)

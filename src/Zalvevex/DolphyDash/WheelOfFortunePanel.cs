@@ -24,6 +24,7 @@ namespace Zalvevex.DolphyDash
 		{
 			base.OnOpen();
 			TutorialManager.TutorialEvent.Invoke("WheelOfFortuneOpened");
+			WheelOfFortuneManager.FreeSpinReady.Remove(OnFreeSpinReady);
 			WheelOfFortuneManager.FreeSpinReady.Add(OnFreeSpinReady);
 			ClaimSpins();
 		}
