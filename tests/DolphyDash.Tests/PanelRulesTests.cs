@@ -57,13 +57,11 @@ namespace DolphyDash.Tests
             var before = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(events, e => Handlers(e.Item1, e.Item2, e.Item3)));
 
             var root = SceneBuilder.Root("Parts");
-            System.Func<string, GameObject, object> menuPart = (builder, parent) => typeof(MainMenuScene)
-                .GetMethod(builder, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { parent });
             Object.Instantiate(Prefabs.Load(Prefabs.PurchaseFishCoins), root.transform).SetActive(true);
-            menuPart("BoosterElements", root);
-            var highscores = (ServerHighscoreList)menuPart("HighscoreList", root);
+            TestScene.MenuBuilder("BoosterElements", root);
+            var highscores = (ServerHighscoreList)TestScene.MenuBuilder("HighscoreList", root);
             var wheel = SceneBuilder.UI(root, "WheelOfFortunePanel").AddComponent<WheelOfFortunePanel>();
-            menuPart("Clock", wheel.gameObject);
+            TestScene.MenuBuilder("Clock", wheel.gameObject);
             var slider = SceneBuilder.UI(root, "Slider", typeof(UnityEngine.UI.Slider));
             slider.GetComponent<UnityEngine.UI.Slider>().handleRect = SceneBuilder.UI(slider, "Handle").GetComponent<RectTransform>();
             slider.AddComponent<HighscoresSlider>();

@@ -32,13 +32,17 @@ namespace DolphyDash.Tests
         {
             var canvas = SceneBuilder.Root("MenuCanvas");
             var menu = SceneBuilder.UI(canvas, "MenuPanel").AddComponent<Panel>();
-            var part = typeof(MainMenuScene).GetMethod(builder, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args(canvas, menu));
+            var part = MenuBuilder(builder, args(canvas, menu));
             canvas.SetActive(true);
             var panels = SceneBuilder.UI(canvas, "PanelManager").AddComponent<PanelManager>();
             foreach (var panel in canvas.GetComponentsInChildren<Panel>(true))
                 panel.Initialize(panels);
             return (canvas, part);
         }
+
+        /// <summary>Runs one of the MainMenu scene's private part builders with the args; returns what it built.</summary>
+        public static object MenuBuilder(string builder, params object[] args) =>
+            typeof(MainMenuScene).GetMethod(builder, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 
         public static void EnsureGameConfig()
         {
