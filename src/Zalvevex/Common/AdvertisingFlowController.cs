@@ -6,7 +6,6 @@
  * video, and a rewarded ad resets both counters. ConfigParams must be set before these methods
  * run; the downloader assigns it, and its Updated event restarts the timer.
  */
-using Common;
 using UnityEngine;
 
 namespace Zalvevex.Common

@@ -1,7 +1,6 @@
 /*
  * Default ad-pacing values, kept whenever the remote settings lack a matching key.
  */
-using Common;
 using UnityEngine;
 
 namespace Zalvevex.Common

@@ -4,7 +4,6 @@
  * its field name, with the class default as the fallback. A key that goes missing remotely
  * therefore reverts to the default rather than keeping an earlier remote value.
  */
-using Common;
 using UnityEngine;
 
 namespace Zalvevex.Common

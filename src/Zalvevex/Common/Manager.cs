@@ -51,7 +51,3 @@ namespace Zalvevex.Common
         }
     }
 }
-
-namespace Common
-{
-}

@@ -4,7 +4,6 @@ using TMPro;
 using TMProExtensions;
 using UnityEngine;
 using UnityEngine.UI;
-using Common;
 
 namespace Zalvevex.DolphyDash {
 /// <summary>
