@@ -77,7 +77,7 @@ namespace Zalvevex.Common.GUI
 
         protected ScrollRect Scroll => _scroll != null ? _scroll : _scroll = GetComponent<ScrollRect>();
 
-        protected Transform viewportIfExists => Scroll != null && Scroll.viewport != null ? (Transform)Scroll.viewport : _content.parent;
+        protected Transform viewportIfExists => Scroll != null && Scroll.viewport != null ? Scroll.viewport : _content.parent;
 
         public virtual void Init()
         {
