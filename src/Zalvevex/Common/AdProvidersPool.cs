@@ -102,8 +102,7 @@ namespace Zalvevex.Common
             if (!provider.IsSupported(type) || !providerParameters.enabled)
                 return;
 
-            var _bucket = GetBucket(type);
-            _bucket.Add(provider);
+            GetBucket(type).Add(provider);
         }
 
         /// <summary>
@@ -133,8 +132,7 @@ namespace Zalvevex.Common
         {
             RemoveTimeoutedProviders(type);
 
-            var _pool = GetProvidersPool(type);
-            int counter = _pool.Count;
+            int counter = GetProvidersPool(type).Count;
             // The counter grows on every attempt, even when MoveOneToPool fails, so the loop makes
             // at most poolSize minus the current count attempts and ends even with an empty
             // bucket; e.g. size 2, one member, empty bucket: one failed attempt, then exit.
@@ -183,7 +181,7 @@ namespace Zalvevex.Common
         /// 1, selecting index 1 or 2 with equal chance. A provider whose filter or parameters throw
         /// is logged and skipped in that pass.
         /// </summary>
-        protected AdProvider PickProvider(List<AdProvider> list, AdProvider.AdType type, Func<AdProvider, bool> filter, bool removeFromLise = false)
+        protected AdProvider PickProvider(List<AdProvider> list, AdProvider.AdType type, Func<AdProvider, bool> filter, bool removeFromList = false)
         {
             int countOfBest = 0;
             int BestValue = Int32.MaxValue;
@@ -248,7 +246,7 @@ namespace Zalvevex.Common
                     if (providerNumber == 0)
                     {
                         AdProvider Best = list[i];
-                        if (removeFromLise)
+                        if (removeFromList)
                         {
                             // Removing inside the loop is harmless because the method returns
                             // right after.
@@ -274,8 +272,7 @@ namespace Zalvevex.Common
 
         protected AdProvider PickProviderFromBucket(AdProvider.AdType type, Func<AdProvider, bool> filter, bool removeFromBucket = false)
         {
-            List<AdProvider> _bucket = GetBucket(type);
-            return PickProvider(_bucket, type, filter, removeFromBucket);
+            return PickProvider(GetBucket(type), type, filter, removeFromBucket);
         }
 
         /// <summary>
@@ -293,7 +290,7 @@ namespace Zalvevex.Common
             if (provider == null)
                 return false;
 
-            List<AdProvider> _pool = GetProvidersPool(type);
+            List<AdProvider> pool = GetProvidersPool(type);
 
             try
             {
@@ -307,7 +304,7 @@ namespace Zalvevex.Common
                 }
 
                 // move from bucket to pool
-                _pool.Add(provider);
+                pool.Add(provider);
 
                 // run caching for new provider
                 provider.CacheAds(type);
@@ -324,7 +321,7 @@ namespace Zalvevex.Common
 
                 // Undoes the Add when CacheAds throws, so the pool holds only providers whose
                 // caching was started.
-                _pool.Remove(provider);
+                pool.Remove(provider);
                 return false;
             }
         }
@@ -348,9 +345,9 @@ namespace Zalvevex.Common
         /// </summary>
         protected void RemoveFromPool(AdProvider.AdType type, AdProvider provider)
         {
-            var _pool = GetProvidersPool(type);
+            var pool = GetProvidersPool(type);
 
-            if (_pool.Remove(provider)) //provider has been found and removed from pool
+            if (pool.Remove(provider)) //provider has been found and removed from pool
             {
                 MoveOneToPool(type);
             }
@@ -364,8 +361,8 @@ namespace Zalvevex.Common
         /// </summary>
         protected void MoveBackToBucket(AdProvider.AdType type, AdProvider provider)
         {
-            var _pool = GetProvidersPool(type);
-            if (_pool.Remove(provider)) //provider has been found and removed from pool
+            var pool = GetProvidersPool(type);
+            if (pool.Remove(provider)) //provider has been found and removed from pool
             {
                 GetBucket(type).Add(provider);
 
@@ -400,13 +397,13 @@ namespace Zalvevex.Common
         /// </summary>
         protected void RemoveTimeoutedProviders(AdProvider.AdType type)
         {
-            var _pool = GetProvidersPool(type);
+            var pool = GetProvidersPool(type);
 
             var currentTime = Time.time;
             var timeout = GetCachingTimeout(type);
-            for (int i = _pool.Count - 1; i >= 0; i--)
+            for (int i = pool.Count - 1; i >= 0; i--)
             {
-                AdProvider provider = _pool[i];
+                AdProvider provider = pool[i];
                 if (provider.GetCachingTime(type) < currentTime - timeout
                      && !provider.IsReady(type))
                 {
@@ -425,21 +422,21 @@ namespace Zalvevex.Common
             UpdatePool(type);
 
             // pick best provider
-            AdProvider _provider = PickProvider(GetProvidersPool(type), type,
+            AdProvider provider = PickProvider(GetProvidersPool(type), type,
                                                 (AdProvider p) =>
                                                 {
                                                     return p.IsReady(type);
                                                 },
-                                                removeFromLise: false);
+                                                removeFromList: false);
 
             // and provide ads
-            if (_provider != null)
+            if (provider != null)
             {
-                _provider.Provide(type, cacheNext: false);
-                MoveBackToBucket(type, _provider);
+                provider.Provide(type, cacheNext: false);
+                MoveBackToBucket(type, provider);
             }
 
-            return _provider;
+            return provider;
         }
 
 
@@ -449,33 +446,33 @@ namespace Zalvevex.Common
         /// </summary>
         public override string ToString()
         {
-            var _result = new StringBuilder();
+            var result = new StringBuilder();
 
-            _result.AppendLine("---- Buckets: (The pool is closed for this ads now) ----");
-            _result.AppendLine("-- Interstitial bucket: --");
+            result.AppendLine("---- Buckets: (The pool is closed for this ads now) ----");
+            result.AppendLine("-- Interstitial bucket: --");
             foreach (var p in _bucketInterstitial)
             {
-                _result.AppendLine(p.ToString());
+                result.AppendLine(p.ToString());
             }
-            _result.AppendLine("-- Rewarded videos bucket: --");
+            result.AppendLine("-- Rewarded videos bucket: --");
             foreach (var p in _bucketRewarded)
             {
-                _result.AppendLine(p.ToString());
+                result.AppendLine(p.ToString());
             }
 
-            _result.AppendLine("---- Pool: ----");
-            _result.AppendLine("-- Interstitial pool: --");
+            result.AppendLine("---- Pool: ----");
+            result.AppendLine("-- Interstitial pool: --");
             foreach (var p in _poolInterstitial)
             {
-                _result.AppendLine(p.ToString());
+                result.AppendLine(p.ToString());
             }
-            _result.AppendLine("-- Rewarded videos pool: --");
+            result.AppendLine("-- Rewarded videos pool: --");
             foreach (var p in _poolRewarded)
             {
-                _result.AppendLine(p.ToString());
+                result.AppendLine(p.ToString());
             }
 
-            return _result.ToString();
+            return result.ToString();
         }
 
 
@@ -485,14 +482,14 @@ namespace Zalvevex.Common
         /// </summary>
         public bool IsAdReady(AdProvider.AdType type)
         {
-            var _pool = GetProvidersPool(type);
-            if (_pool != null)
+            var pool = GetProvidersPool(type);
+            if (pool != null)
             {
-                for (int i = 0; i < _pool.Count; i++)
+                for (int i = 0; i < pool.Count; i++)
                 {
-                    if (_pool[i].IsReady(type))
+                    if (pool[i].IsReady(type))
                     {
-                        currentProvider = _pool[i];
+                        currentProvider = pool[i];
                         return true;
                     }
                 }

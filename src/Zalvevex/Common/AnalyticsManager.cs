@@ -1164,11 +1164,11 @@ namespace Zalvevex.Common
         /// Purchases go through a separate provider method rather than LogEvent. receipt and
         /// signature default to null and are forwarded unchanged.
         /// </summary>
-        public void LogInAppPurchase(string evt, string transId, string productId, double price, string currancyCode, string receipt = null, string signature = null)
+        public void LogInAppPurchase(string evt, string transId, string productId, double price, string currencyCode, string receipt = null, string signature = null)
         {
             foreach (var provider in analyticProviders)
             {
-                provider.LogInAppPurchase(evt, transId, productId, price, currancyCode, receipt, signature);
+                provider.LogInAppPurchase(evt, transId, productId, price, currencyCode, receipt, signature);
             }
         }
         #endregion

@@ -8,7 +8,7 @@ namespace Zalvevex.Common
 		public abstract string Id { get; }
 		public abstract void Initialize();
 		public abstract void SetGender( string gender );
-		public abstract void SetBirthYear( int age );
+		public abstract void SetBirthYear( int birthYear );
 		public abstract void LogEvent( string evt );
 		public abstract void LogEvent( string evt, string paramKey, string paramValue );
 		public abstract void LogEvent( string evt, string paramKey, object paramValue );

@@ -21,7 +21,7 @@ namespace Zalvevex.Common
         /// <summary>
         /// Set by rewarded-video callbacks, then consumed and cleared by Update.
         /// </summary>
-        private bool _finished = false;
+        private bool _closed = false;
         private bool _skipped = false;
         private bool _shown;
 
@@ -36,12 +36,12 @@ namespace Zalvevex.Common
 
         private void Update()
         {
-            if (_finished)
+            if (_closed)
             {
                 // A closed video counts as rewarded unless it closed before finishing.
                 Manager<AdController>.Instance.NotifyRewardedVideoDone(this, rewarded: !_skipped);
                 _skipped = false;
-                _finished = false;
+                _closed = false;
             }
             if (_shown)
             {
@@ -202,7 +202,7 @@ namespace Zalvevex.Common
         public void onRewardedVideoClosed(bool isFinished)
         {
             _skipped = !isFinished;
-            _finished = true;
+            _closed = true;
         }
 
         /// <summary>

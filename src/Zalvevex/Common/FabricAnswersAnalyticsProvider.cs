@@ -28,7 +28,7 @@ namespace Zalvevex.Common
             _excludeEvents.Add(CommonEvents.USER_DEVICE);
         }
 
-        public override void SetBirthYear(int age)
+        public override void SetBirthYear(int birthYear)
         {
             
         }
@@ -80,9 +80,9 @@ namespace Zalvevex.Common
             }
         }
 
-        public override void LogInAppPurchase(string evt, string transId, string productId, double price, string currancyCode, string recipt = null, string signature = null)
+        public override void LogInAppPurchase(string evt, string transId, string productId, double price, string currencyCode, string receipt = null, string signature = null)
         {
-            Answers.LogPurchase((decimal)(price), currancyCode, null, null, null, productId, null);
+            Answers.LogPurchase((decimal)(price), currencyCode, null, null, null, productId, null);
         }
 
         #region Internal Cases

@@ -4,6 +4,6 @@ namespace Zalvevex.Common
 	{
 		float MergeFloat (float local , float remote ,int localVersion, int remoteVersion);
 		string MergeString(string local, string remote, int localVersion, int remoteVersion);
-		int MergeInt(int local, int remote, int localSyncTime, int localVersion);
+		int MergeInt(int local, int remote, int localVersion, int remoteVersion);
 	}
 }

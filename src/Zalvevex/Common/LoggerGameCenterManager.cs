@@ -38,7 +38,7 @@ namespace Zalvevex.Common
 
         }
 
-        public void SyncAchievements(GameCenterManager gameCeneterController)
+        public void SyncAchievements(GameCenterManager gameCenterController)
         {
         }
 

@@ -13,7 +13,7 @@ namespace Zalvevex.Common
     /// The client end (NetworkRole.Client) of the link between the game and the input panel display: a TCP connection
     /// to DOLPHY_LINK_HOST:DOLPHY_LINK_PORT (default 127.0.0.1:5090), opened when the link is first used and again
     /// whenever the other end is not there (yet). Each message is one line "key value" (value in invariant culture).
-    /// Lines are read on a background thread and raised as ClientRecievedFromServer on the main thread.
+    /// Lines are read on a background thread and raised as ClientReceivedFromServer on the main thread.
     /// </summary>
     public static class NetworkLink
     {
@@ -24,19 +24,19 @@ namespace Zalvevex.Common
 
         private static readonly ConcurrentQueue<Action> _mainThreadQueue = new ConcurrentQueue<Action>();
         private static readonly object _writerLock = new object();
-        private static Action<string, float> _clientRecievedFromServer;
+        private static Action<string, float> _clientReceivedFromServer;
         private static StreamWriter _writer;
         private static Thread _thread;
         private static NetworkLinkDispatcher _dispatcher;
 
-        public static event Action<string, float> ClientRecievedFromServer
+        public static event Action<string, float> ClientReceivedFromServer
         {
             add
             {
                 EnsureStarted();
-                _clientRecievedFromServer += value;
+                _clientReceivedFromServer += value;
             }
-            remove => _clientRecievedFromServer -= value;
+            remove => _clientReceivedFromServer -= value;
         }
 
         /// <summary>Sends one message to the server end; dropped while the link is down.</summary>
@@ -136,7 +136,7 @@ namespace Zalvevex.Common
                 return;
             }
             var key = parts[0];
-            _mainThreadQueue.Enqueue(() => _clientRecievedFromServer?.Invoke(key, value));
+            _mainThreadQueue.Enqueue(() => _clientReceivedFromServer?.Invoke(key, value));
         }
     }
 

@@ -32,9 +32,9 @@ namespace Zalvevex.Common
             {
                 if (string.IsNullOrEmpty(_name))
                 {
-                    var s = _scenePath.LastIndexOf("/") + 1;
-                    var e = _scenePath.LastIndexOf(".") - s;
-                    _name = _scenePath.Substring(s, e);
+                    var start = _scenePath.LastIndexOf("/") + 1;
+                    var length = _scenePath.LastIndexOf(".") - start;
+                    _name = _scenePath.Substring(start, length);
                 }
                 return _name;
             }

@@ -16,9 +16,9 @@ namespace Zalvevex.Common
 
 		}
 
-		public override void SetBirthYear( int age )
+		public override void SetBirthYear( int birthYear )
 		{
-			Analytics.SetUserBirthYear( age );
+			Analytics.SetUserBirthYear( birthYear );
 		}
 
 		public override void SetGender( string gender )
@@ -58,9 +58,9 @@ namespace Zalvevex.Common
 			Analytics.CustomEvent( evt, parameters );
 		}
 
-		public override void LogInAppPurchase( string evt, string transId, string productId, double price, string currancyCode, string recipt = null, string signature = null )
+		public override void LogInAppPurchase( string evt, string transId, string productId, double price, string currencyCode, string receipt = null, string signature = null )
 		{
-			Analytics.Transaction( productId, Convert.ToDecimal( price ), currancyCode, recipt, signature );
+			Analytics.Transaction( productId, Convert.ToDecimal( price ), currencyCode, receipt, signature );
 		}
 	}
 }

@@ -126,7 +126,7 @@ namespace Zalvevex.DolphyDash
             _scoreHighscores.Add(42);
             _scoreHighscores.Add(40);
 
-            NetworkLink.ClientRecievedFromServer += OnRecieveFromServer;
+            NetworkLink.ClientReceivedFromServer += OnRecieveFromServer;
         }
 
         private void OnRecieveFromServer(string key, float value)

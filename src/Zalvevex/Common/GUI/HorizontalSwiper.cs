@@ -61,16 +61,16 @@ namespace Zalvevex.Common.GUI
         }
 
         /// <summary>Moves the row at once so that the object is centred, and selects it.</summary>
-        public void CenterSwiperOnObject(GameObject obj)
+        public void CenterSwiperOnObject(GameObject item)
         {
-            int index = _items.IndexOf(obj);
+            int index = _items.IndexOf(item);
             if (index < 0)
                 return;
 
             _snapTween?.Kill();
             CurrentIndex = index;
             SetRowX(-index * _itemDistance);
-            GameObjectSelected.Invoke(obj);
+            GameObjectSelected.Invoke(item);
         }
 
         public void OnBeginDrag(PointerEventData eventData)
