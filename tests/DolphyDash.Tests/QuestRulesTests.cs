@@ -90,7 +90,7 @@ namespace DolphyDash.Tests
             var currency = CurrencyManager.Instance;
             var magnet = new Booster(BoosterType.BoosterFishMagnet);
             int coins = currency.SoftCurrencyValue, gems = currency.HardCurrencyValue;
-            int magnets = BoosterInventoryManager.Instance.GetPossesedBoostersCount(magnet);
+            int magnets = BoosterInventoryManager.Instance.GetPossessedBoostersCount(magnet);
             int spins = WheelOfFortuneManager.Instance.SpinCount;
 
             rewards.AddReward(new Reward(RewardType.SoftCurrency, "120"), RewardOrigin.LevelUp);
@@ -101,7 +101,7 @@ namespace DolphyDash.Tests
 
             Assert.Equal(coins + 120, currency.SoftCurrencyValue);
             Assert.Equal(gems + 4, currency.HardCurrencyValue);
-            Assert.Equal(magnets + 1, BoosterInventoryManager.Instance.GetPossesedBoostersCount(magnet));
+            Assert.Equal(magnets + 1, BoosterInventoryManager.Instance.GetPossessedBoostersCount(magnet));
             Assert.Equal(spins + 2, WheelOfFortuneManager.Instance.SpinCount);
             Assert.True(SkinManager.Instance.IsSkinBought(Skin.Neon));
         }

@@ -53,7 +53,7 @@ namespace DolphyDash.Tests
             Assert.Equal(1f, BoostersManager.GetCurrentlyAppliedValue(BoosterType.SkinBonusArmor));
             Assert.Equal(0.1f, BoostersManager.GetCurrentlyAppliedValue(BoosterType.SkinBonusSlowDown), 3);
             Assert.False(BoostersManager.IsBoosterActive(BoosterType.BoosterHeadStart));
-            Assert.Equal(0, inventory.GetPossesedBoostersCount(magnet));
+            Assert.Equal(0, inventory.GetPossessedBoostersCount(magnet));
             Assert.False(inventory.IsEquipped(magnet));
 
             BoostersManager.ResetBoosters();

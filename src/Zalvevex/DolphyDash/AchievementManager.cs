@@ -10,7 +10,7 @@ namespace Zalvevex.DolphyDash
 
         private static string TOTAL_DISTANCE = "total_distance";
         private static string HEAD_STARTS = "head_starts";
-        private static string FISH_MANGETS = "fish_magnets";
+        private static string FISH_MAGNETS = "fish_magnets";
         private static string NEAR_MISSES = "near_misses";
         private static string DASHED_ENEMIES = "dashed_enemies";
         private static string DASHED_ARMORED_ENEMIES = "dashed_armored_enemies";
@@ -55,21 +55,21 @@ namespace Zalvevex.DolphyDash
             _achievementsCache = new System.Collections.Generic.Queue<string>();
         }
 
-        private void OnGameStartedWithBoosters(System.Collections.Generic.List<Booster> obj)
+        private void OnGameStartedWithBoosters(System.Collections.Generic.List<Booster> usedBoosters)
         {
-            for (int i = 0; i < obj.Count; i++)
+            for (int i = 0; i < usedBoosters.Count; i++)
             {
-                if (obj[i].Type == BoosterType.BoosterFishMagnet)
+                if (usedBoosters[i].Type == BoosterType.BoosterFishMagnet)
                 {
-                    int amount = PersistentStorage.GetInt(FISH_MANGETS);
+                    int amount = PersistentStorage.GetInt(FISH_MAGNETS);
                     amount++;
                     if (amount == 5 || amount == 15 || amount == 30)
                     {
                         CompleteAchievement("Magnets" + amount);
                     }
-                    PersistentStorage.SetInt(FISH_MANGETS, amount);
+                    PersistentStorage.SetInt(FISH_MAGNETS, amount);
                 }
-                else if (obj[i].Type == BoosterType.BoosterHeadStart)
+                else if (usedBoosters[i].Type == BoosterType.BoosterHeadStart)
                 {
                     int amount = PersistentStorage.GetInt(HEAD_STARTS);
                     amount++;

@@ -13,7 +13,7 @@ namespace Zalvevex.DolphyDash
         private const string COUNT_STORAGE_KEY = "boosters.count.";
         private const string EQUIPPED_STORAGE_KEY = "boosters.equipped.";
 
-        public int GetPossesedBoostersCount(Booster aBooster)
+        public int GetPossessedBoostersCount(Booster aBooster)
         {
             return PersistentStorage.GetInt(COUNT_STORAGE_KEY + aBooster.Type, 0);
         }
@@ -25,12 +25,12 @@ namespace Zalvevex.DolphyDash
 
         public void Add(Booster aBooster)
         {
-            PersistentStorage.SetInt(COUNT_STORAGE_KEY + aBooster.Type, GetPossesedBoostersCount(aBooster) + 1);
+            PersistentStorage.SetInt(COUNT_STORAGE_KEY + aBooster.Type, GetPossessedBoostersCount(aBooster) + 1);
         }
 
         public void Equip(Booster aBooster)
         {
-            if (GetPossesedBoostersCount(aBooster) > 0)
+            if (GetPossessedBoostersCount(aBooster) > 0)
                 PersistentStorage.SetBool(EQUIPPED_STORAGE_KEY + aBooster.Type, true);
         }
 
@@ -49,7 +49,7 @@ namespace Zalvevex.DolphyDash
             foreach (BoosterType type in Enum.GetValues(typeof(BoosterType)))
             {
                 var booster = new Booster(type);
-                int count = GetPossesedBoostersCount(booster);
+                int count = GetPossessedBoostersCount(booster);
                 if (!IsEquipped(booster) || count <= 0)
                     continue;
 

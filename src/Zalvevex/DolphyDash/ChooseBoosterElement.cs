@@ -73,7 +73,7 @@ namespace Zalvevex.DolphyDash {
 
 		private void SetCostAndTick() {
 			Selected = Manager<BoosterInventoryManager>.Instance.IsEquipped(_boosterConfig);
-			Count = Manager<BoosterInventoryManager>.Instance.GetPossesedBoostersCount(_boosterConfig);
+			Count = Manager<BoosterInventoryManager>.Instance.GetPossessedBoostersCount(_boosterConfig);
 
 			_tickObject.SetActive(Selected || Count > 0);
 

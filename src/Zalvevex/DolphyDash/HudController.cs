@@ -17,7 +17,7 @@ public class HudController : MonoBehaviour {
 	protected TextMeshProUGUI _distanceText;
 
 	private Vector3 _dashObjectYCache;
-	private Vector3 _distanceTestYCache;
+	private Vector3 _distanceTextYCache;
 
 	private bool _hudVisible;
 	string localizedMetersStringFormat = "m";
@@ -25,7 +25,7 @@ public class HudController : MonoBehaviour {
 	private void Awake() {
 		localizedMetersStringFormat = "{0}" + LocalizationManager.GetLocalizedText("m");
 		_dashObjectYCache = _dashObject.anchoredPosition;
-		_distanceTestYCache = _distanceText.rectTransform.anchoredPosition;
+		_distanceTextYCache = _distanceText.rectTransform.anchoredPosition;
 
 		PlayerScoreComponent.ScoreChanged.Add(SetDistance);
 		GameMaster.GameStateChanged.Add(OnGameStateChanged);
@@ -39,10 +39,10 @@ public class HudController : MonoBehaviour {
 		GameMaster.GameStateChanged.Remove(OnGameStateChanged);
 	}
 
-	private void OnGameStateChanged(eGameState obj) {
-		if (obj == eGameState.eGameState_BoosterScreen) {
+	private void OnGameStateChanged(eGameState state) {
+		if (state == eGameState.eGameState_BoosterScreen) {
 			HideHudObjects();
-		} else if (obj == eGameState.eGameState_Gameplay) {
+		} else if (state == eGameState.eGameState_Gameplay) {
 			ShowHudObjects();
 		}
 	}
@@ -62,7 +62,7 @@ public class HudController : MonoBehaviour {
 		_distanceText.gameObject.SetActive(true);
 
 		_dashObject.anchoredPosition = _dashObjectYCache;
-		_distanceText.rectTransform.anchoredPosition = _distanceTestYCache;
+		_distanceText.rectTransform.anchoredPosition = _distanceTextYCache;
 
 		_dashObject.DOAnchorPosY(distance, duration).From().SetEase(Ease.OutBack).Play();
 		_distanceText.rectTransform.DOAnchorPosY(distance, duration).From().SetEase(Ease.OutBack).Play();

@@ -13,20 +13,20 @@ namespace Zalvevex.DolphyDash {
 
 		[SerializeField]
 		private GameObject _skinRewardPrefab;
-		private List<GameObject> childs = new List<GameObject>();
+		private List<GameObject> _children = new List<GameObject>();
 
 		public void SetSkins(Reward[] aRewards) {
-			foreach(GameObject child in childs) {
+			foreach(GameObject child in _children) {
 				ObjectPoolManager.DestroyPooled(child);
 			}
-			childs.Clear();
+			_children.Clear();
 			foreach (Reward reward in aRewards) {
 				if (reward.type == RewardType.Skin) {
 					GameObject child = ObjectPoolManager.CreatePooled(_skinRewardPrefab);
 					child.transform.SetParent(transformCached);
 					child.transform.localScale = _skinRewardPrefab.transform.localScale;
 					child.GetComponent<SkinIcon>().SetSkin((Skin) System.Enum.Parse(typeof(Skin), reward.value));
-					childs.Add(child);
+					_children.Add(child);
 				}
 
 			}

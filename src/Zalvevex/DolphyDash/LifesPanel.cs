@@ -27,7 +27,7 @@ public class LifesPanel : Base {
 	}
 
 	private void SetUpLifesPanel() {
-		DeattachAllIcons();
+		DetachAllIcons();
 		for (int i = 0; i < Manager<PlayerHealthComponent>.Instance.LifesCount; i++) {
 			AttachIcon();
 		}
@@ -44,19 +44,18 @@ public class LifesPanel : Base {
 	}
 
 	private void LifeLostCallback() {
-		DeattachIcon();
+		DetachIcon();
 	}
 
-	private void DeattachAllIcons() {
+	private void DetachAllIcons() {
 		while (_spawnedIcons.Count > 0) {
 			ObjectPoolManager.DestroyPooled(_spawnedIcons.Pop());
 		}
 	}
 
-	private void DeattachIcon() {
+	private void DetachIcon() {
 		if (_spawnedIcons.Count > 0) {
-			GameObject iconToDeattach = _spawnedIcons.Pop();
-			ObjectPoolManager.DestroyPooled(iconToDeattach);
+			ObjectPoolManager.DestroyPooled(_spawnedIcons.Pop());
 		}
 	}
 }

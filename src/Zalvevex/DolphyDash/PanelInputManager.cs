@@ -78,27 +78,27 @@ namespace Zalvevex.DolphyDash
 
                 while (!reader.EndOfStream)
                 {
-                    string[] line = reader.ReadLine().Split(':');
+                    string[] parts = reader.ReadLine().Split(':');
 
-                    if (line[0] == KEY_SCREEN_RESOLUTION_X)
+                    if (parts[0] == KEY_SCREEN_RESOLUTION_X)
                     {
-                        resolutionX = int.Parse(line[1]);
+                        resolutionX = int.Parse(parts[1]);
                     }
-                    else if (line[0] == KEY_SCREEN_RESOLUTION_Y)
+                    else if (parts[0] == KEY_SCREEN_RESOLUTION_Y)
                     {
-                        resolutionY = int.Parse(line[1]);
+                        resolutionY = int.Parse(parts[1]);
                     }
-                    else if (line[0] == KEY_SCREEN_PADDING_TOP)
+                    else if (parts[0] == KEY_SCREEN_PADDING_TOP)
                     {
-                        paddingTop = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
+                        paddingTop = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (line[0] == KEY_SCREEN_PADDING_BOT)
+                    else if (parts[0] == KEY_SCREEN_PADDING_BOT)
                     {
-                        paddingBot = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
+                        paddingBot = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
-                    else if (line[0] == KEY_SCREEN_POSITION_X)
+                    else if (parts[0] == KEY_SCREEN_POSITION_X)
                     {
-                        offsetX = float.Parse(line[1], System.Globalization.CultureInfo.InvariantCulture);
+                        offsetX = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -126,10 +126,10 @@ namespace Zalvevex.DolphyDash
             _scoreHighscores.Add(42);
             _scoreHighscores.Add(40);
 
-            NetworkLink.ClientReceivedFromServer += OnRecieveFromServer;
+            NetworkLink.ClientReceivedFromServer += OnReceiveFromServer;
         }
 
-        private void OnRecieveFromServer(string key, float value)
+        private void OnReceiveFromServer(string key, float value)
         {
             if (key == KEY_SCORE)
             {

@@ -107,7 +107,7 @@ namespace Zalvevex.DolphyDash
             string obstacle = sceneObject != null ? sceneObject.objectID.ToString() : "an obstacle";
             if (health.LifesCount > 0)
             {
-                health.LooseLife();
+                health.LoseLife();
                 Debug.Log($"Dolphin hits {obstacle}: a life is lost, {health.LifesCount} left");
             }
             else

@@ -104,7 +104,7 @@ namespace Zalvevex.DolphyDash
       }
     }
 
-    public void LooseLife()
+    public void LoseLife()
     {
       --LifesCount;
       IsImmortal = true;

@@ -131,10 +131,10 @@ namespace Zalvevex.DolphyDash
 
 		public void CollectFish()
 		{
-			var fishMultiplayer = (int)(1 * (1f + BoostersManager.GetCurrentlyAppliedValue(BoosterType.CoinMultiplier)));
-			FishTaken += fishMultiplayer;
+			var fishCount = (int)(1 * (1f + BoostersManager.GetCurrentlyAppliedValue(BoosterType.CoinMultiplier)));
+			FishTaken += fishCount;
 			FishPickedUp.Invoke();
-			Manager<CurrencyManager>.Instance.AddSoftCurrency(fishMultiplayer);
+			Manager<CurrencyManager>.Instance.AddSoftCurrency(fishCount);
 		}
 	}
 }

@@ -33,13 +33,13 @@ namespace Zalvevex.DolphyDash
 
 		private int _lastRewardZone;
 		private int _rewardID;
-		private Tweener _rot1;
-		private Tweener _rot2;
+		private Tweener _backgroundRotationTween;
+		private Tweener _foregroundRotationTween;
 		private Tween _counterShakeTween;
 		private Tween _counterColorTween;
 		private float _currentSpinOffset;
 		private bool _isSpinning;
-		private bool _isDraging;
+		private bool _isDragging;
 		private bool _giveReward;
 		private float _lastAngle;
 		private float _rotVelocity;
@@ -61,8 +61,8 @@ namespace Zalvevex.DolphyDash
 			_counterShakeTween = _spinCounter.DOShakePosition(1.0f, 10.0f, 20, 90.0f, false, true).SetAutoKill(false).Pause();
 			_counterColorTween = _spinCounter.GetComponent<TextMeshProUGUI>().DOColor(Color.red, 0.5f).SetLoops(2, LoopType.Yoyo).SetAutoKill(false).Pause();
 
-			_rot1 = _rotatingBackgroundTransform.DOLocalRotate(Vector3.forward * 0.0f, 7.0f, RotateMode.LocalAxisAdd).SetAutoKill(false).SetEase(_rotationCurve).Pause();
-			_rot2 = _rotatingForegroundTransform.DOLocalRotate(Vector3.forward * 0.0f, 7.0f, RotateMode.LocalAxisAdd).OnUpdate(RotationUpdated).OnComplete(RotationEnded).SetAutoKill(false).SetEase(_rotationCurve).Pause();
+			_backgroundRotationTween = _rotatingBackgroundTransform.DOLocalRotate(Vector3.forward * 0.0f, 7.0f, RotateMode.LocalAxisAdd).SetAutoKill(false).SetEase(_rotationCurve).Pause();
+			_foregroundRotationTween = _rotatingForegroundTransform.DOLocalRotate(Vector3.forward * 0.0f, 7.0f, RotateMode.LocalAxisAdd).OnUpdate(RotationUpdated).OnComplete(RotationEnded).SetAutoKill(false).SetEase(_rotationCurve).Pause();
 		}
 
 		private void OnEnable()
@@ -120,20 +120,20 @@ namespace Zalvevex.DolphyDash
 
 				_currentSpinOffset = Mathf.Sign(velocity) * UnityEngine.Random.Range(-0.2f, 0.45f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount;
 				float time;
-				float vel;
+				float rotationAngle;
 				if (velocity < 0)
 				{
-					vel = velocity * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
+					rotationAngle = velocity * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
 				}
 				else
 				{
-					vel = (velocity + 1) * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
+					rotationAngle = (velocity + 1) * 360f - (_rewardID - 0.5f) * 360.0f / Manager<WheelOfFortuneManager>.Instance.RewardsCount - CurrentPosition;
 				}
 
 				time = 2 * (int)((5.0f + Mathf.Abs(velocity)) / 2.0f);
 
-				_rot1.ChangeEndValue(Vector3.forward * (vel + _currentSpinOffset), time - 0.05f, true).Restart();
-				_rot2.ChangeEndValue(Vector3.forward * (vel + _currentSpinOffset), time - 0.05f, true).Restart();
+				_backgroundRotationTween.ChangeEndValue(Vector3.forward * (rotationAngle + _currentSpinOffset), time - 0.05f, true).Restart();
+				_foregroundRotationTween.ChangeEndValue(Vector3.forward * (rotationAngle + _currentSpinOffset), time - 0.05f, true).Restart();
 
 				Timer.InvokeDelayed(time - 2, EndingSpin);
 			}
@@ -185,7 +185,7 @@ namespace Zalvevex.DolphyDash
 			{
 				if (Manager<WheelOfFortuneManager>.Instance.SpinCount > 0)
 				{
-					_isDraging = true;
+					_isDragging = true;
 					_rotVelocityBuffer.Clear();
 					_lastAngle = GetAngle(eventData.position);
 				}
@@ -198,7 +198,7 @@ namespace Zalvevex.DolphyDash
 
 		public void OnDrag(PointerEventData eventData)
 		{
-			if (_isDraging && !_isSpinning && Manager<WheelOfFortuneManager>.Instance.SpinCount > 0)
+			if (_isDragging && !_isSpinning && Manager<WheelOfFortuneManager>.Instance.SpinCount > 0)
 			{
 				float newAngle = GetAngle(eventData.position);
 				float angle = newAngle - _lastAngle;
@@ -226,7 +226,7 @@ namespace Zalvevex.DolphyDash
 
 		private void ReleaseMouse(Vector3 aPos)
 		{
-			if (_isDraging && !_isSpinning && Manager<WheelOfFortuneManager>.Instance.SpinCount > 0)
+			if (_isDragging && !_isSpinning && Manager<WheelOfFortuneManager>.Instance.SpinCount > 0)
 			{
 				float speed = 0.0f;
 
