@@ -67,8 +67,7 @@ namespace Zalvevex.DolphyDash
 
 			if (_isSpawning)
 			{
-				var sprectTransform = Manager<DelfinekComponentCache>.Instance.RectTransformCache.Get(_prefab);
-				var container = sprectTransform.rect;
+				var container = Manager<DelfinekComponentCache>.Instance.RectTransformCache.Get(_prefab).rect;
 				_objectsToDelete.Clear();
 				while (true)
 				{
@@ -79,9 +78,9 @@ namespace Zalvevex.DolphyDash
 					if (_count == 0)
 					{
 						_startX = x;
-						_amplitude = Mathf.Round(UnityEngine.Random.Range((float)_spawnInfo[_spawnZone].minPeak, (float)_spawnInfo[_spawnZone].maxPeak) / Manager<GameConfigManager>.Instance.GameplayConfig.jumpDiscretizationGrid) * Manager<GameConfigManager>.Instance.GameplayConfig.jumpDiscretizationGrid;
-						float maxFlyHeight = 2f * Mathf.Sqrt(2f * _amplitude / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration);
-						_flyDist = maxFlyHeight * Manager<GameConfigManager>.Instance.GameplayConfig.startingVelocityX * PlayerMovementComponent.Instance.GetAcceleration(_startX * _distanceMultiplier);
+						_amplitude = Mathf.Round(UnityEngine.Random.Range(_spawnInfo[_spawnZone].minPeak, _spawnInfo[_spawnZone].maxPeak) / Manager<GameConfigManager>.Instance.GameplayConfig.jumpDiscretizationGrid) * Manager<GameConfigManager>.Instance.GameplayConfig.jumpDiscretizationGrid;
+						float flyTime = 2f * Mathf.Sqrt(2f * _amplitude / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration);
+						_flyDist = flyTime * Manager<GameConfigManager>.Instance.GameplayConfig.startingVelocityX * PlayerMovementComponent.Instance.GetAcceleration(_startX * _distanceMultiplier);
 						_maxCount = (int)Mathf.Round(1.25f * (_flyDist * _distanceMultiplier) / _spawnInfo[_spawnZone].distanceX);
 						if (_maxCount % 2 == 1)
 							_maxCount--;

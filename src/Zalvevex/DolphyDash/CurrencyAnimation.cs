@@ -62,12 +62,12 @@ namespace Zalvevex.DolphyDash
 				{
 					particleCount = 5;
 				}
-				float num = Random.Range(0f, Mathf.PI * 2f);
+				float angleOffset = Random.Range(0f, Mathf.PI * 2f);
 				_particles.Play();
 				_particles.transform.position = position;
 				if (aType == AnalyticsManager.CurrencyType.Soft)
 				{
-					_softCurrencyText.transform.position = (Vector3)position;
+					_softCurrencyText.transform.position = position;
 					_softCurrencyText.SetText(amount.ToString());
 					_softCurrencyTween.Restart(includeDelay: true);
 					if (playSound)
@@ -77,7 +77,7 @@ namespace Zalvevex.DolphyDash
 				}
 				else
 				{
-					_hardCurrencyText.transform.position = (Vector3)position;
+					_hardCurrencyText.transform.position = position;
 					_hardCurrencyText.SetText(amount.ToString());
 					_hardCurrencyTween.Restart(includeDelay: true);
 					if (playSound)
@@ -91,10 +91,10 @@ namespace Zalvevex.DolphyDash
 				}
 				for (int i = 0; i < particleCount; i++)
 				{
-					GameObject gameObject = ((aType == AnalyticsManager.CurrencyType.Soft) ? ObjectPoolManager.CreatePooled(_softCurrencyPrefab, position, Quaternion.identity) : ObjectPoolManager.CreatePooled(_hardCurrencyPrefab, position, Quaternion.identity));
-					gameObject.transform.SetParent(base.transform);
-					gameObject.transform.localScale = Vector3.one;
-					gameObject.GetComponent<CurrencyAnimationParticle>().SetVelocity(new Vector2(Mathf.Sin(2 * i * Mathf.PI / (float)particleCount + num) * 400f, Mathf.Cos(2 * i * Mathf.PI / (float)particleCount + num) * 400f));
+					GameObject particle = ((aType == AnalyticsManager.CurrencyType.Soft) ? ObjectPoolManager.CreatePooled(_softCurrencyPrefab, position, Quaternion.identity) : ObjectPoolManager.CreatePooled(_hardCurrencyPrefab, position, Quaternion.identity));
+					particle.transform.SetParent(base.transform);
+					particle.transform.localScale = Vector3.one;
+					particle.GetComponent<CurrencyAnimationParticle>().SetVelocity(new Vector2(Mathf.Sin(2 * i * Mathf.PI / particleCount + angleOffset) * 400f, Mathf.Cos(2 * i * Mathf.PI / particleCount + angleOffset) * 400f));
 				}
 			}
 			else
@@ -103,10 +103,10 @@ namespace Zalvevex.DolphyDash
 				{
 					return;
 				}
-				GameObject gameObject2 = ObjectPoolManager.CreatePooled((aType == AnalyticsManager.CurrencyType.Soft) ? _softCurrencyPrefab : _hardCurrencyPrefab, position, Quaternion.identity);
-				gameObject2.GetComponent<CurrencyAnimationParticle>().SetAlpha(0.5f);
-				gameObject2.transform.SetParent(base.transform);
-				gameObject2.transform.localScale = Vector3.one;
+				GameObject particle = ObjectPoolManager.CreatePooled((aType == AnalyticsManager.CurrencyType.Soft) ? _softCurrencyPrefab : _hardCurrencyPrefab, position, Quaternion.identity);
+				particle.GetComponent<CurrencyAnimationParticle>().SetAlpha(0.5f);
+				particle.transform.SetParent(base.transform);
+				particle.transform.localScale = Vector3.one;
 				if (playSound)
 				{
 					((aType == AnalyticsManager.CurrencyType.Soft) ? _softCurrencySound : _hardCurrencySound).Play();

@@ -60,7 +60,7 @@ namespace Zalvevex.DolphyDash
 				CurrencyManager.HardCurrencyChanged.Add(SetScoreWithTweening);
 				SetCoins(Manager<CurrencyManager>.Instance.HardCurrencyValue);
 			}
-			_tweenTo = DOTween.To(GetCoins, SetCoins, Coins, 1f).SetAutoKill(autoKillOnCompletion: false).Pause();
+			_tweenTo = DOTween.To(GetCoins, SetCoins, Coins, TweenDuration).SetAutoKill(autoKillOnCompletion: false).Pause();
 		}
 
 		private int GetCoins()

@@ -60,11 +60,11 @@ namespace Zalvevex.DolphyDash
         {
         }
         
-        private void GameStateChanged(eGameState obj)
+        private void GameStateChanged(eGameState newState)
         {
             // Entering gameplay zeroes the previous run's coin total until ClearGivenAwards sets
             // it again.
-            if (obj == eGameState.eGameState_Gameplay)
+            if (newState == eGameState.eGameState_Gameplay)
                 CoinsFromQuestsInLastRun = 0;
             
             if (!_initQuestsOnStateChange)
@@ -76,7 +76,7 @@ namespace Zalvevex.DolphyDash
 
         private void OnTutorialSequenceFinished(string sequenceName)
 		{
-			if (sequenceName == "TAP_RIGHT_TO_DASH")
+			if (sequenceName == TAP_RIGHT_TO_DASH)
 			{
 				_initQuestsOnStateChange = true;
 				// Unsubscribing after the matching sequence keeps later tutorial sequences from
@@ -114,12 +114,11 @@ namespace Zalvevex.DolphyDash
             }
             if (!IsMaxQuestNumber())
             {
-                NotificationManager instance = Manager<NotificationManager>.Instance;
-                instance.RegisterNotification(NextRandomQuestTime(), "Quests");
+                Manager<NotificationManager>.Instance.RegisterNotification(NextRandomQuestTime(), "Quests");
             }
             // The delay is measured from the stored LastRandomQuestTime plus one interval, so
             // UpdateQuests runs again when the next quest becomes due.
-            Timer.InvokeDelayed((float)(new DateTime(_questsData.LastRandomQuestTime).AddMinutes(QuestsTimeSpan) - UnbiasedTime.Instance.Now()).TotalSeconds, new Action(UpdateQuests), false);
+            Timer.InvokeDelayed((float)(new DateTime(_questsData.LastRandomQuestTime).AddMinutes(QuestsTimeSpan) - UnbiasedTime.Instance.Now()).TotalSeconds, UpdateQuests);
         }
         
         public void DisableQuests()
@@ -178,21 +177,21 @@ namespace Zalvevex.DolphyDash
         [CommandHandler]
         public static void SetLevel(int aNewLevel)
         {
-            // Each level below the target needs 2 + num / 5 completed quests. Level 4 needs 2 + 2
+            // Each level below the target needs 2 + level / 5 completed quests. Level 4 needs 2 + 2
             // + 2 = 6, and level 1 or lower needs 0. The list is then padded with placeholder
             // entries or trimmed from the front to that count.
-            int num = 1;
-            int num2 = 0;
-            while (num < aNewLevel)
+            int level = 1;
+            int completedNeeded = 0;
+            while (level < aNewLevel)
             {
-                num2 += 2 + num / 5;
-                num++;
+                completedNeeded += 2 + level / 5;
+                level++;
             }
-            while (Instance._questsData.Completed.Count < num2)
+            while (Instance._questsData.Completed.Count < completedNeeded)
             {
                 Instance._questsData.Completed.Add("fake");
             }
-            while (Instance._questsData.Completed.Count > num2)
+            while (Instance._questsData.Completed.Count > completedNeeded)
             {
                 Instance._questsData.Completed.RemoveAt(0);
             }

@@ -306,13 +306,10 @@ namespace Zalvevex.DolphyDash
 
         private void ResetTweenProperties()
         {
-            int value = 0;
-            LevelBonus = value;
-            value = 0;
-            Coins = value;
-            value = 0;
-            ScoreCumulated = value;
-            Distance = value;
+            LevelBonus = 0;
+            Coins = 0;
+            ScoreCumulated = 0;
+            Distance = 0;
         }
 
         private void ShowAnimatedScoreSequence(CumulativeScore cscore)
@@ -449,10 +446,10 @@ namespace Zalvevex.DolphyDash
 
         private void TopPlayersClicked()
         {
-            bool isScorePanelActive = _scorePanel.activeInHierarchy == false;
-            _topPlayersButton.GetComponent<HardwareButton>().enabled = !isScorePanelActive;
-            _playButton.GetComponent<HardwareButton>().enabled = isScorePanelActive;
-            _scorePanel.SetActive(isScorePanelActive);
+            bool showScorePanel = _scorePanel.activeInHierarchy == false;
+            _topPlayersButton.GetComponent<HardwareButton>().enabled = !showScorePanel;
+            _playButton.GetComponent<HardwareButton>().enabled = showScorePanel;
+            _scorePanel.SetActive(showScorePanel);
             _gameOverHighscoresPanel.TopPlayersClicked();
         }
     }

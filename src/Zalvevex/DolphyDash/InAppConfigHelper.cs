@@ -26,8 +26,7 @@ namespace Zalvevex.DolphyDash
         public static InAppDefinition GetByName(InAppName inappName)
         {
             Init();
-            var iapc = _inAppConfigMap[inappName];
-            return iapc;
+            return _inAppConfigMap[inappName];
         }
 
         static Dictionary<InAppName, InAppDefinition> _inAppConfigMap = new Dictionary<InAppName, InAppDefinition>();
