@@ -45,12 +45,12 @@ namespace Zalvevex.DolphyDash
 
         public int GetContinuePrice()
         {
-            int a = ContinueStartingPrice;
+            int price = ContinueStartingPrice;
             for (int i = 0 ; i < ContinuesUsedCount ; i++)
             {
-                a *= Multiplier;
+                price *= Multiplier;
             }
-            return a;
+            return price;
         }
 
     }

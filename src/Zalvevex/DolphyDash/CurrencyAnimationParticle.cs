@@ -44,18 +44,18 @@ namespace Zalvevex.DolphyDash
 		private void Update()
 		{
 			float deltaTime = Time.deltaTime;
-			Vector3 vector = Vector3.Lerp(Vector3.zero, _baseVelocity, 4f * deltaTime);
-			_baseVelocity -= vector;
-			transformCached.position += vector;
+			Vector3 offset = Vector3.Lerp(Vector3.zero, _baseVelocity, 4f * deltaTime);
+			_baseVelocity -= offset;
+			transformCached.position += offset;
 			_velocity += 50f * deltaTime;
-			vector = _targetPosition - transformCached.position;
-			if (vector.sqrMagnitude < _velocity * _velocity)
+			offset = _targetPosition - transformCached.position;
+			if (offset.sqrMagnitude < _velocity * _velocity)
 			{
 				DestroyMe();
 				return;
 			}
-			vector = vector.normalized * _velocity;
-			transformCached.position += vector;
+			offset = offset.normalized * _velocity;
+			transformCached.position += offset;
 		}
 
 		private void DestroyMe()

@@ -97,15 +97,15 @@ namespace Zalvevex.DolphyDash
          TutorialManager.TutorialEvent.Add(OnTutorialEvent);
       }
 
-      private void OnTutorialEvent(string obj)
+      private void OnTutorialEvent(string eventId)
       {
-         if (obj == "CenterOnSkin")
+         if (eventId == "CenterOnSkin")
          {
             _skinCarousel.CenterSwiperOnObject(_skinCarousel.GetByFunc(x => x.GetComponent<SkinInfo>().SkinName == Manager<TutorialManager>.Instance.SkinToUnlockInTutorial));
             _skinCarousel.AllowTouch = false;
          }
 
-         if (obj == "EnableSwiper")
+         if (eventId == "EnableSwiper")
          {
             _skinCarousel.AllowTouch = true;
          }
@@ -140,9 +140,9 @@ namespace Zalvevex.DolphyDash
          _openFinished = false;
       }
 
-      private void SkinSelectedOnCarousel(GameObject obj)
+      private void SkinSelectedOnCarousel(GameObject skinObject)
       {
-         SkinData newSkinData = Manager<SkinManager>.Instance.GetSkinConfig(obj.GetComponent<SkinInfo>().SkinName);
+         SkinData newSkinData = Manager<SkinManager>.Instance.GetSkinConfig(skinObject.GetComponent<SkinInfo>().SkinName);
          if (_currentlySelectedSkin.Name != newSkinData.Name || _descVisible == false)
          {
             _currentlySelectedSkin = newSkinData;

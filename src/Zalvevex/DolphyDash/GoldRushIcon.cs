@@ -9,7 +9,7 @@ namespace Zalvevex.DolphyDash
         [SerializeField] protected GameObject[] _shards = new GameObject[3];
         [SerializeField] protected TimeScaleIndependentParticle _particles;
 
-        private Tweener[] _transform = new Tweener[3];
+        private Tweener[] _shardMoveTweens = new Tweener[3];
         private int _currentShard;
         private Tween _scale;
         private Sequence _blowSequence;
@@ -28,7 +28,7 @@ namespace Zalvevex.DolphyDash
             GameMaster.GameEnded.Add(GameEnded);
             for (int i = 0; i < 3; i++)
             {
-                _transform[i] = _shards[i].transform.DOMove(Vector3.zero, 0.5f).From().SetAutoKill(false).SetEase(Ease.InOutSine).SetUpdate(true).Pause();
+                _shardMoveTweens[i] = _shards[i].transform.DOMove(Vector3.zero, 0.5f).From().SetAutoKill(false).SetEase(Ease.InOutSine).SetUpdate(true).Pause();
             }
             _scale = transform.DOScale(1.2f, 0.2f).SetAutoKill(false).SetLoops(2, LoopType.Yoyo).SetEase(Ease.InOutSine).SetDelay(0.5f).SetUpdate(true).Pause();
             _audioSource = GetComponent<AudioSource>();
@@ -100,8 +100,8 @@ namespace Zalvevex.DolphyDash
                 _blowSequence.Rewind(true);
             var posInCameraViewPortSpace = CameraManager.Instance.UICamera.ViewportToWorldPoint(Camera.main.WorldToViewportPoint(position));
             _shards[_currentShard].SetActive(true);
-            _transform[_currentShard].ChangeStartValue(posInCameraViewPortSpace);
-            _transform[_currentShard].Restart(true);
+            _shardMoveTweens[_currentShard].ChangeStartValue(posInCameraViewPortSpace);
+            _shardMoveTweens[_currentShard].Restart(true);
             _currentShard++;
             if (_currentShard < 3)
                 _scale.Restart(true);

@@ -147,11 +147,11 @@ namespace Zalvevex.DolphyDash
                 position.x = position.x / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier;
             }
 
-			GameObject temp = ObjectPoolManager.CreatePooled(_coinPrefab, position, Quaternion.identity);
+			GameObject spawned = ObjectPoolManager.CreatePooled(_coinPrefab, position, Quaternion.identity);
 
-			SceneObject obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-			objectList.Add(obj);
-			pickupList.Add (obj);
+			SceneObject sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+			objectList.Add(sceneObject);
+			pickupList.Add (sceneObject);
 		}
 
         public void SpawnBaseObstacle(Vector3 position, bool normalize = false)
@@ -161,11 +161,11 @@ namespace Zalvevex.DolphyDash
                 position.x = position.x / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier;
             }
 
-			GameObject temp = ObjectPoolManager.CreatePooled(_baseObstacle, position, Quaternion.identity);
+			GameObject spawned = ObjectPoolManager.CreatePooled(_baseObstacle, position, Quaternion.identity);
 
-			SceneObject obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-			objectList.Add(obj);
-			obstacleList.Add (obj);
+			SceneObject sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+			objectList.Add(sceneObject);
+			obstacleList.Add (sceneObject);
 		}
 
 		void SharkAttackStart()
@@ -245,22 +245,22 @@ namespace Zalvevex.DolphyDash
 
         void SpawnGoldRush()
         {
-            GameObject temp = Manager<GameConfigManager>.Instance.GameplayConfig.goldRushSpawner.SpawnObject(PlayerMovementComponent.Instance.transformCached.position.x + Manager<GameConfigManager>.Instance.GameplayConfig.spawnForwardDistance + 20.0f / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier);
-			if (temp != null)
+            GameObject spawned = Manager<GameConfigManager>.Instance.GameplayConfig.goldRushSpawner.SpawnObject(PlayerMovementComponent.Instance.transformCached.position.x + Manager<GameConfigManager>.Instance.GameplayConfig.spawnForwardDistance + 20.0f / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier);
+			if (spawned != null)
             {
-                var obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-                objectList.Add(obj);
-				pickupList.Add(obj);
+                var sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+                objectList.Add(sceneObject);
+				pickupList.Add(sceneObject);
             }
 		}
 
         void SpawnCoinSet(BaseSpawner aSpawner, float maxDistanceX, bool bSpawnAll)
 		{
-			GameObject temp = aSpawner.SpawnObject (maxDistanceX + 10.0f);
-			if (temp != null) {
-                var obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-                objectList.Add(obj);
-				pickupList.Add(obj);
+			GameObject spawned = aSpawner.SpawnObject (maxDistanceX + 10.0f);
+			if (spawned != null) {
+                var sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+                objectList.Add(sceneObject);
+				pickupList.Add(sceneObject);
 
 				if (bSpawnAll) {
 					SpawnCoinSet (aSpawner, maxDistanceX, bSpawnAll);
@@ -270,19 +270,19 @@ namespace Zalvevex.DolphyDash
 
         void SpawnObject(ObjectSpawner aSpawner, float maxDistanceX, bool bSpawnAll)
 		{
-			GameObject temp = aSpawner.SpawnObject (maxDistanceX);
-			if (temp != null) {
-                var obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-                objectList.Add(obj);
+			GameObject spawned = aSpawner.SpawnObject (maxDistanceX);
+			if (spawned != null) {
+                var sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+                objectList.Add(sceneObject);
 
-                if (Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp).type != SceneObject.ObjectType.Pickup)
+                if (Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned).type != SceneObject.ObjectType.Pickup)
                 {
-                    obstacleList.Add(obj);
-                    ObstacleSpawned.Invoke(temp);
+                    obstacleList.Add(sceneObject);
+                    ObstacleSpawned.Invoke(spawned);
                 }
                 else
                 {
-                    pickupList.Add(obj);
+                    pickupList.Add(sceneObject);
                 }
 
 				if (bSpawnAll) {
@@ -293,11 +293,11 @@ namespace Zalvevex.DolphyDash
 
 		void SpawnSharknado(float maxDistanceX)
 		{
-            GameObject temp = Manager<GameConfigManager>.Instance.GameplayConfig.sharknadoSpawner.SpawnObject(maxDistanceX);
-            if (temp != null) {
-                var obj = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(temp);
-                objectList.Add(obj);
-				obstacleList.Add(obj);
+            GameObject spawned = Manager<GameConfigManager>.Instance.GameplayConfig.sharknadoSpawner.SpawnObject(maxDistanceX);
+            if (spawned != null) {
+                var sceneObject = Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned);
+                objectList.Add(sceneObject);
+				obstacleList.Add(sceneObject);
 			}
 		}
 
@@ -312,8 +312,8 @@ namespace Zalvevex.DolphyDash
 
 		void RemoveObjects()
 		{
-			foreach (SceneObject i in objectList) {
-                ObjectPoolManager.DestroyPooled(i.gameObjectCached);
+			foreach (SceneObject sceneObject in objectList) {
+                ObjectPoolManager.DestroyPooled(sceneObject.gameObjectCached);
 			}
 
 			objectList.Clear();

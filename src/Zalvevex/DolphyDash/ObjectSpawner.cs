@@ -99,10 +99,10 @@ namespace Zalvevex.DolphyDash
 
         _lastObstacleX = x;
 
-        GameObject obj = ObjectPoolManager.CreatePooled(_prefab, new Vector3(x, y, 0), Quaternion.identity);
-        Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(obj).priority = _priority;
+        GameObject spawned = ObjectPoolManager.CreatePooled(_prefab, new Vector3(x, y, 0), Quaternion.identity);
+        Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(spawned).priority = _priority;
 
-        return obj;
+        return spawned;
       }
 
       return null;

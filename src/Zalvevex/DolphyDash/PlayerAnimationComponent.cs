@@ -124,8 +124,8 @@ namespace Zalvevex.DolphyDash
 
       if (yPos > 0)
       {
-        float v1 = 2.0f * (velocity * velocity / (2.0f * Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration) + yPos) / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
-        float timeToAboveWater = Mathf.Sqrt(v1) + velocity / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
+        float fallTimeSquared = 2.0f * (velocity * velocity / (2.0f * Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration) + yPos) / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
+        float timeToAboveWater = Mathf.Sqrt(fallTimeSquared) + velocity / Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
         SetJump(timeToAboveWater);
       }
     }
@@ -146,20 +146,20 @@ namespace Zalvevex.DolphyDash
       AnimatorSetTrigger(Consts.AnimationHashes.Died);
     }
 
-    void SkinPicked(GameObject obj)
+    void SkinPicked(GameObject skinModel)
     {
-      if (obj == null)
+      if (skinModel == null)
       {
         return;
       }
-      if (_model == null || _model.name != obj.name + "(Clone)")
+      if (_model == null || _model.name != skinModel.name + "(Clone)")
       {
         if (_model != null)
         {
           Destroy(_model);
         }
 
-        _model = Instantiate(obj, _bodyTransform);
+        _model = Instantiate(skinModel, _bodyTransform);
         _bodyAnimator = _model.GetComponentInChildren<Animator>();
         var tr = _model.transform;
         tr.localPosition = Vector3.zero;

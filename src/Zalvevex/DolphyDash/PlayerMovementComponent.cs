@@ -124,15 +124,15 @@ namespace Zalvevex.DolphyDash
 			gameObject.SetActive(true);
 		}
 
-		public void SetSplashing(bool v)
+		public void SetSplashing(bool splashing)
 		{
 		}
 
-		public void SetSwimming(bool v)
+		public void SetSwimming(bool swimming)
 		{
-			if (v != isSwimming)
+			if (swimming != isSwimming)
 			{
-				isSwimming = v;
+				isSwimming = swimming;
 
 				var position = positionCached;
 	            var waveOffset1 = new Vector4(1, 0, 2, 1);
@@ -174,10 +174,10 @@ namespace Zalvevex.DolphyDash
 
 					if (height >= Manager<GameConfigManager>.Instance.GameplayConfig.jumpDiscretizationGrid)
 					{
-						var velocity = (height / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier - positionCached.y) * 2 * Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
-						if (velocity > 0)
+						var velocitySquared = (height / Manager<GameConfigManager>.Instance.GameplayConfig.distanceMultiplier - positionCached.y) * 2 * Manager<GameConfigManager>.Instance.GameplayConfig.gravitationalAcceleration;
+						if (velocitySquared > 0)
 						{
-							velocityY = Mathf.Sqrt(velocity);
+							velocityY = Mathf.Sqrt(velocitySquared);
 						}
 					}
 

@@ -34,14 +34,14 @@ namespace Zalvevex.DolphyDash
             switch (aReward.type)
             {
                 case RewardType.HardCurrency:
-                    int val = int.Parse(aReward.value);
-                    Manager<CurrencyManager>.Instance.AddHardCurrency(val);
-                    AnalyticsHelper.LogHardCurrency(val, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
+                    int gems = int.Parse(aReward.value);
+                    Manager<CurrencyManager>.Instance.AddHardCurrency(gems);
+                    AnalyticsHelper.LogHardCurrency(gems, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
                     break;
                 case RewardType.SoftCurrency:
-                    int val2 = int.Parse(aReward.value);
-                    Manager<CurrencyManager>.Instance.AddSoftCurrency(val2);
-                    AnalyticsHelper.LogSoftCurrency(val2, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
+                    int coins = int.Parse(aReward.value);
+                    Manager<CurrencyManager>.Instance.AddSoftCurrency(coins);
+                    AnalyticsHelper.LogSoftCurrency(coins, Zalvevex.Common.AnalyticsManager.AcquisitionSource.Promotion, origin != RewardOrigin.LevelUp ? WheelProductId : LevelProductId);
                     break;
                 case RewardType.Skin:
                     Manager<SkinManager>.Instance.UnlockSkin((Skin)Enum.Parse(typeof(Skin), aReward.value));
@@ -61,8 +61,8 @@ namespace Zalvevex.DolphyDash
                     AnalyticsHelper.LogBoosterGained(BoosterType.BoosterHeadStart);
                     break;
                 case RewardType.Spin:
-                    int val3 = int.Parse(aReward.value);
-                    Manager<WheelOfFortuneManager>.Instance.AddSpin(val3);
+                    int spins = int.Parse(aReward.value);
+                    Manager<WheelOfFortuneManager>.Instance.AddSpin(spins);
                     break;
             }
         }

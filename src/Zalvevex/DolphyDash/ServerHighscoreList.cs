@@ -51,7 +51,7 @@ namespace Zalvevex.DolphyDash
             _nick.SetText(Manager<UserManager>.Instance.Username ?? LocalizationManager.GetLocalizedText(ME_LOCCODE));
         }
 
-        private void NetworkManager_OnConnectionStatusChanged(bool obj)
+        private void NetworkManager_OnConnectionStatusChanged(bool isConnected)
         {
             Refresh();
         }
@@ -136,12 +136,12 @@ namespace Zalvevex.DolphyDash
             ShowList();
         }
 
-        private void LoadUserScore(GetLeaderboardsResult obj)
+        private void LoadUserScore(GetLeaderboardsResult result)
         {
-            if (obj != null)
+            if (result != null)
             {
                 _place.transform.parent.gameObject.SetActive(true);
-                _place.SetText("{0}.", obj.PlayerPosition);
+                _place.SetText("{0}.", result.PlayerPosition);
                 _score.SetText("{0}", Manager<UserManager>.Instance.Highscore);
                 RefreshUsername();
             }

@@ -129,7 +129,7 @@ namespace Zalvevex.DolphyDash
                     Manager<ObjectManager>.Instance.RemoveObject(_objectsToDelete[i]);
                 }
 
-                GameObject g = ObjectPoolManager.CreatePooled(_prefab, new Vector3(x, y, 0f), Quaternion.identity);
+                GameObject shark = ObjectPoolManager.CreatePooled(_prefab, new Vector3(x, y, 0f), Quaternion.identity);
                 _lastObstacleX = x;
 
                 _count++;
@@ -142,9 +142,9 @@ namespace Zalvevex.DolphyDash
                     SharkAttackEnd.Invoke(_lastObstacleX);
                     _isSpawning = false;
                 }
-                Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(g).priority = _priority;
+                Manager<DelfinekComponentCache>.Instance.SceneObjectCache.Get(shark).priority = _priority;
 
-                return g;
+                return shark;
             }
 
             return null;

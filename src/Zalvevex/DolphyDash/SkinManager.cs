@@ -31,11 +31,11 @@ namespace Zalvevex.DolphyDash
         {
             get
             {
-                int r = 0;
+                int count = 0;
                 for (int i = 0; i < SkinsCount; i++)
                     if (_isBought[i])
-                        r++;
-                return r;
+                        count++;
+                return count;
             }
         }
 

@@ -60,7 +60,7 @@ public class TrashSliderController : BaseInitializable {
 	/// <summary>
 	/// Updates trash slider
 	/// </summary>
-	private void OnShardCollected(Vector3 obj) {
+	private void OnShardCollected(Vector3 position) {
 		SetSliderValue(Manager<GoldRushManager>.Instance.CurrentShard, Manager<GoldRushManager>.Instance.ShardsCount(_goldRushNo), false);
 	}
 
@@ -74,10 +74,10 @@ public class TrashSliderController : BaseInitializable {
 		}
 	}
 
-	private void OnGameStateChanged(eGameState obj) {
-		if (obj == eGameState.eGameState_BoosterScreen) {
+	private void OnGameStateChanged(eGameState state) {
+		if (state == eGameState.eGameState_BoosterScreen) {
 			HideHudObjects();
-		} else if (obj == eGameState.eGameState_Gameplay) {
+		} else if (state == eGameState.eGameState_Gameplay) {
 			SetSliderColors(false);
 			SetSliderValue(0f, Manager<GoldRushManager>.Instance.ShardsCount(_goldRushNo));
 			ShowHudObjects();

@@ -48,11 +48,11 @@ namespace Zalvevex.DolphyDash
 				_spinTimerCounter.Set(Manager<WheelOfFortuneManager>.Instance.NextFreeSpinTime, true);
 			}
 
-			int sc = Manager<WheelOfFortuneManager>.Instance.SpinCount;
-			if (sc > 0)
+			int spinCount = Manager<WheelOfFortuneManager>.Instance.SpinCount;
+			if (spinCount > 0)
 			{
 				_spinCountObject.SetActive(true);
-				_spinCountText.SetText(sc.ToString());
+				_spinCountText.SetText(spinCount.ToString());
 				_wheelOfFortuneAnimatedButton.Play();
 				_tween.Restart();
 			}

@@ -27,21 +27,21 @@ namespace Zalvevex.DolphyDash
                 // rewards give step 90 and angles 45, 135, 225 and 315.
                 float angle = 90 + (i - 0.5f) * step;
                 float radius = 0.66f * GetComponent<RectTransform>().rect.width;
-                GameObject spinner = ObjectPoolManager.CreatePooled(_rewardPrefab,
+                GameObject rewardItem = ObjectPoolManager.CreatePooled(_rewardPrefab,
                     transform.position + (radius * (Vector3.up * Mathf.Sin(angle * Mathf.PI / 180) + Vector3.right * Mathf.Cos(angle * Mathf.PI / 180))), 
                     Quaternion.Euler(0, 0, angle));
-                _rewards[i] = spinner.transform;
+                _rewards[i] = rewardItem.transform;
                 _rewards[i].SetParent(transform);
                 _rewards[i].localScale = Vector3.one;
                 // i % 2 alternates the material 0, 1, 0, 1 between neighbouring slots.
-                spinner.GetComponent<WheelOfFortuneReward>().SetReward(rewards[i], i % 2);
+                rewardItem.GetComponent<WheelOfFortuneReward>().SetReward(rewards[i], i % 2);
             }
         }
 
-        public void AnimateReward(int num)
+        public void AnimateReward(int rewardIndex)
         {
             // Two yoyo loops grow the item to 1.15 and back, taking 0.3 s each way.
-            _rewards[num].DOScale(1.15f * Vector3.one, 0.3f)
+            _rewards[rewardIndex].DOScale(1.15f * Vector3.one, 0.3f)
                 .SetLoops(2, LoopType.Yoyo)
                 .SetEase(Ease.OutBack)
                 .Play();
@@ -49,7 +49,7 @@ namespace Zalvevex.DolphyDash
             Timer.InvokeDelayed(0.2f, PlayParticles);
             // The sparks move at once but play 0.2 s later. Find returns null when the item has no
             // child named "Icon".
-            _sparks.transform.position = _rewards[num].Find("Icon").position;
+            _sparks.transform.position = _rewards[rewardIndex].Find("Icon").position;
         }
 
         private void PlayParticles()
