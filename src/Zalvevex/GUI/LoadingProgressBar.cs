@@ -14,13 +14,13 @@ namespace Zalvevex.GUI
         /// </summary>
         [SerializeField] protected Ease _ease;
         protected Image _fill;
-        protected BootStrapper _bootstraper;
+        protected BootStrapper _bootStrapper;
 
         private void Start()
         {
             _fill = GetComponent<Image>();
-            _bootstraper = transform.root.GetComponent<BootStrapper>();
-            _bootstraper.OnProgressChanged += HandleProgressChanged;
+            _bootStrapper = transform.root.GetComponent<BootStrapper>();
+            _bootStrapper.OnProgressChanged += HandleProgressChanged;
         }
 
         /// <summary>
