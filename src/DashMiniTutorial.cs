@@ -13,9 +13,9 @@ public class DashMiniTutorial : MonoBehaviour
     [SerializeField]
     protected Transform _rays;
 
-    private Vector3 pos1;
+    private Vector3 _handTapPosition;
 
-    private Vector3 pos2;
+    private Vector3 _handRaisedPosition;
 
     private Sequence _tween;
 
@@ -23,8 +23,8 @@ public class DashMiniTutorial : MonoBehaviour
 
     private void Awake()
     {
-        pos1 = _hand.transform.localPosition;
-        pos2 = pos1 + new Vector3(20f, 60f);
+        _handTapPosition = _hand.transform.localPosition;
+        _handRaisedPosition = _handTapPosition + new Vector3(20f, 60f);
 
         _rays.localScale = 0.5f * Vector3.one;
         _rays.gameObject.SetActive(false);
@@ -37,17 +37,17 @@ public class DashMiniTutorial : MonoBehaviour
         _tween.InsertCallback(0.75f, () => _rays.gameObject.SetActive(true));
         _tween.Insert(0.75f, _rays.DOScale(1f, 0.3f));
         _tween.InsertCallback(1.05f, () => { _rays.localScale = 0.5f * Vector3.one; _rays.gameObject.SetActive(false); });
-        _tween.Insert(1.017f, _hand.DOLocalMove(pos2, 0.35f));
-        _tween.Insert(1.367f, _hand.DOLocalMove(pos1, 0.35f));
+        _tween.Insert(1.017f, _hand.DOLocalMove(_handRaisedPosition, 0.35f));
+        _tween.Insert(1.367f, _hand.DOLocalMove(_handTapPosition, 0.35f));
         _tween.InsertCallback(1.717f, () => _rays.gameObject.SetActive(true));
         _tween.Insert(1.717f, _rays.DOScale(1f, 0.3f));
         _tween.InsertCallback(2.017f, () => { _rays.localScale = 0.5f * Vector3.one; _rays.gameObject.SetActive(false); });
-        _tween.Insert(1.983f, _hand.DOLocalMove(pos2, 0.35f));
-        _tween.Insert(2.333f, _hand.DOLocalMove(pos1, 0.35f));
+        _tween.Insert(1.983f, _hand.DOLocalMove(_handRaisedPosition, 0.35f));
+        _tween.Insert(2.333f, _hand.DOLocalMove(_handTapPosition, 0.35f));
         _tween.InsertCallback(2.683f, () => _rays.gameObject.SetActive(true));
         _tween.Insert(2.683f, _rays.DOScale(1f, 0.3f));
         _tween.InsertCallback(2.983f, () => _rays.gameObject.SetActive(false));
-        _tween.Insert(2.95f, _hand.DOLocalMove(pos2, 0.35f));
+        _tween.Insert(2.95f, _hand.DOLocalMove(_handRaisedPosition, 0.35f));
         _tween.Insert(2.95f, _hand.DOScale(0.6f, 0.4f));
         _tween.Insert(3.1f, _hand.GetComponent<Image>().DOFade(0f, 0.2f));
         _tween.Insert(2.9f, _text.DOScale(0f, 0.4f));

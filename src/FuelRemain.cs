@@ -6,14 +6,14 @@ public class FuelRemain : Base
 {
     [SerializeField] protected Material _fadeMat;
 
-    bool _positiveRotation, _positiveOscilation;
+    bool _positiveRotation, _positiveOscillation;
     int _fallingCount;
     Tweener _rotationTween, _movingTween, _fadeOut;
 
     protected override void Awake()
     {
         _rotationTween = transformCached.DOLocalRotate(Vector3.forward * 10, 0.7f).SetEase(Ease.InOutQuad).OnComplete(ContinueRotationTween).Pause();
-        _movingTween = transformCached.DOLocalMove(transformCached.position, 0.5f).SetRelative(true).SetEase(Ease.InOutQuad).OnComplete(ContinueOscilationTween).Pause();
+        _movingTween = transformCached.DOLocalMove(transformCached.position, 0.5f).SetRelative(true).SetEase(Ease.InOutQuad).OnComplete(ContinueOscillationTween).Pause();
 
         base.Awake();
     }
@@ -21,7 +21,7 @@ public class FuelRemain : Base
     void OnEnable()
     {
         _positiveRotation = false;
-        _positiveOscilation = false;
+        _positiveOscillation = false;
         _fallingCount = 0;
         _fadeMat.color = new Color(_fadeMat.color.r, _fadeMat.color.g, _fadeMat.color.b, 1);
 
@@ -36,10 +36,10 @@ public class FuelRemain : Base
         _fadeMat.DOFade(0, 0.5f).Play();
     }
 
-    void ContinueOscilationTween()
+    void ContinueOscillationTween()
     {
         _fallingCount++;
-        _movingTween.ChangeEndValue(transformCached.position + (2 * _fallingCount + 0.5f) * Vector3.down + (_positiveOscilation ? Vector3.right : Vector3.left), 1f, true).Play();
-        _positiveOscilation = !_positiveOscilation;
+        _movingTween.ChangeEndValue(transformCached.position + (2 * _fallingCount + 0.5f) * Vector3.down + (_positiveOscillation ? Vector3.right : Vector3.left), 1f, true).Play();
+        _positiveOscillation = !_positiveOscillation;
     }
 }
